@@ -1,0 +1,56 @@
+// Replaces the NGUI widget members the scripts use (UIWidget, UISprite, UILabel, UITexture,
+// UIButtonMessage, UICamera). Nothing is drawn: each widget keeps its state for tests to read.
+using UnityEngine;
+
+/// <summary>Base of the drawn widgets: a tint colour and a material.</summary>
+public class UIWidget : MonoBehaviour
+{
+	public Color color = Color.white;
+
+	Material mMaterial;
+
+	/// <summary>The widget's own material, made on first use.</summary>
+	public Material material
+	{
+		get
+		{
+			if (mMaterial == null) mMaterial = new Material();
+			return mMaterial;
+		}
+	}
+}
+
+/// <summary>A widget drawn from an atlas sprite, named by spriteName.</summary>
+public class UISprite : UIWidget
+{
+	public string spriteName;
+
+	/// <summary>Sets the sprite's object active or inactive.</summary>
+	public void SetActive(bool state)
+	{
+		gameObject.SetActive(state);
+	}
+}
+
+/// <summary>A text widget.</summary>
+public class UILabel : UIWidget
+{
+	public string text = string.Empty;
+}
+
+/// <summary>A widget that shows its material's texture.</summary>
+public class UITexture : UIWidget
+{
+}
+
+/// <summary>Sends a message when its object is clicked; the scripts only switch it on and off.</summary>
+public class UIButtonMessage : MonoBehaviour
+{
+}
+
+/// <summary>The camera that feeds NGUI its mouse and touch input.</summary>
+public class UICamera : MonoBehaviour
+{
+	public bool mUseMouseInput = true;
+	public bool mUseTouchInput = true;
+}
