@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using SimpleJSON;
 using System.Collections;
 
 public class GameDataHandler : MonoBehaviour
