@@ -105,14 +105,23 @@ namespace UnityEngine
 		public Collider otherCollider { get { return other; } }
 	}
 
-	// What the host passes with OnCollisionEnter/Exit: the other collider's object, its velocity and contacts.
+	// What the host passes with OnCollisionEnter/Exit: the other collider, its velocity and contacts. As in Unity,
+	// gameObject and transform are those of the other's Rigidbody (on its object or a parent), else of the collider.
 	public class Collision
 	{
 		internal Collider other;
 		internal Vector3 relVel;
 		internal ContactPoint[] points;
-		public GameObject gameObject { get { return other == null ? null : other.gameObject; } }
-		public Transform transform { get { return other == null ? null : other.transform; } }
+		public GameObject gameObject { get { return other == null ? null : transform.gameObject; } }
+		public Transform transform
+		{
+			get
+			{
+				if (other == null) return null;
+				for (Transform t = other.transform; t != null; t = t.parent) if (t.GetComponent<Rigidbody>() != null) return t;
+				return other.transform;
+			}
+		}
 		public Collider collider { get { return other; } }
 		public Vector3 relativeVelocity { get { return relVel; } }
 		public ContactPoint[] contacts { get { return points; } }
