@@ -143,10 +143,13 @@ namespace UnityEngine
 		public AndroidJavaClass(string className)
 		{
 			string name = className.Replace('$', '+');
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			// The plugin's class may sit in an assembly that nothing has loaded yet: look through the references too.
+			List<Assembly> assemblies = new List<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			for (int i = 0; i < assemblies.Count && type == null; i++)
 			{
-				type = a.GetType(name);
-				if (type != null) break;
+				type = assemblies[i].GetType(name);
+				foreach (AssemblyName r in assemblies[i].GetReferencedAssemblies())
+					if (!assemblies.Exists(a => a.FullName == r.FullName)) assemblies.Add(Assembly.Load(r));
 			}
 			if (type == null) throw new Exception("java.lang.ClassNotFoundException: " + className);
 		}
