@@ -99,6 +99,8 @@ public class PlatformLevelTests
 			O("Background").AddComponent<GUITexture>();
 			O("Snowing");
 
+			PlatformUIController uic = O("UI Controller").AddComponent<PlatformUIController>(); // starts before the hero, which may pop a mission up
+			uic.isTut = isTut;
 			GameObject ch = O("Char(Clone)");
 			ch.AddComponent<Rigidbody>();
 			hero = ch.AddComponent<PlatformCharacter>();
@@ -121,8 +123,6 @@ public class PlatformLevelTests
 			hero.tripFukko = new Material();
 
 			controller = O("Controller").AddComponent<PlatformController>();
-			PlatformUIController uic = O("UI Controller").AddComponent<PlatformUIController>();
-			uic.isTut = isTut;
 			GameObject mc = O("Main Camera");
 			mc.AddComponent<Camera>(); mc.AddComponent<AudioSource>(); mc.AddComponent<CameraShake>();
 			PlatformCameraControl cc = mc.AddComponent<PlatformCameraControl>();
@@ -131,6 +131,7 @@ public class PlatformLevelTests
 			PlatformLevelArranger la = O("LevelArranger").AddComponent<PlatformLevelArranger>();
 			la.isTut = isTut;
 			la.cam = cc;
+			la.holyMushroom = new Material();
 			la.cityAmbiance = la.forrestAmbiance = la.snowAmbiance = Host.Prefab("ambiance");
 			la.gnomeFlying = la.gnomeRanged = la.gnomeWorker = la.gnomeMelee = la.yeti = Host.Prefab("gnome");
 			la.cityStartPrefab = Pieces("cityStart")[0];
@@ -411,5 +412,59 @@ public class PlatformLevelTests
 		Assert.Equal(new Vector3(-1100, -120, 0), GameObject.Find("missions").transform.localPosition);
 		Assert.Null(GameObject.Find("home-button"));
 		Assert.True(hero.z < z);
+	}
+
+	[Fact]
+	public void HolyMushrooms_AreUsedByTheArranger_FillTheMeterDouble_AndCountDoubleForMission0()
+	{
+		Host.Reset();
+		PlayerPrefs.SetInt("holy-owned", 1);
+		Level(1);
+		Host.Run(0.3f);
+		Assert.Same(GameObject.Find("LevelArranger").GetComponent<PlatformLevelArranger>().holyMushroom, GameObject.Find("cEasy(Clone)/coin").renderer.material);
+		float z = hero.z;
+		hero.gameObject.SendMessage("OnTriggerEnter", GameObject.Find("cEasy(Clone)/coin").collider);
+		Host.Run(0.2f);
+		Assert.InRange(hero.z - z, 1.9f, 2f);
+		Assert.Equal(2, gm.TotalMushrooms);
+		hero.gameObject.SendMessage("OnTriggerEnter", GameObject.Find("cEasy(Clone)/coin").collider);
+		Host.Run(0.6f);
+		Assert.Equal(0, gm.activeMissionsDone[0]); // eat 5 mushrooms: 4 so far
+		hero.gameObject.SendMessage("OnTriggerEnter", GameObject.Find("cEasy(Clone)/coin").collider);
+		Host.Run(0.6f);
+		Assert.Equal(1, gm.activeMissionsDone[0]);
+	}
+
+	[Fact]
+	public void Missions_ReachingTheDayIsCheckedAtStart_SnowmenAndBrokenIceCount()
+	{
+		Host.Reset();
+		int[] ids = { 3, 17, 16 }; // reach day 5, find 3 snowmen, break 3 ice blocks
+		for (int i = 0; i < 3; i++) PlayerPrefs.SetInt("mission-" + i + "-item", System.Array.FindIndex(Mission.MissionList, m => m.mission.missionID == ids[i]));
+		Level(5);
+		Host.Frame();
+		Assert.Equal(1, gm.activeMissionsDone[0]);
+
+		Hit("snowman"); Hit("snowman");
+		Assert.Equal(0, gm.activeMissionsDone[1]);
+		Hit("snowman");
+		Assert.Equal(3, gm.activeMissions[1].temp);
+		Assert.Equal(1, gm.activeMissionsDone[1]);
+
+		GameObject ice = null;
+		for (int i = 0; i < 3; i++)
+		{
+			ice = new GameObject("ice");
+			ice.tag = "breakTheIce";
+			ice.AddComponent<Animation>();
+			O("Cube", ice).AddComponent<BoxCollider>();
+			hero.gameObject.SendMessage("OnTriggerEnter", ice.AddComponent<BoxCollider>());
+		}
+		Host.Run(1);
+		Assert.False(ice.transform.Find("Cube").collider.enabled);
+		Assert.Equal(0, gm.activeMissions[2].temp);
+		Host.Run(1.5f);
+		Assert.True(ice == null);
+		Assert.Equal(1, gm.activeMissionsDone[2]);
 	}
 }

@@ -399,4 +399,24 @@ public class TripLevelTests
 		Host.Run(1);
 		Assert.Equal(1, Application.loadedLevel);
 	}
+
+	[Fact]
+	public void Meters_CountForMissions2And18_AndAnyPickupBlocks18()
+	{
+		foreach (bool pickup in new[] { false, true })
+		{
+			Host.Reset();
+			Slot0(18, 0); // 75 meters collecting nothing; slot 1 keeps "run 50 meters"
+			Level(3, false);
+			Host.Frame();
+			if (pickup) Touch(Pickup("coin"));
+			ch.transform.position = new Vector3(60, -1.5f, 0); // 44 M.
+			Host.Run(0.3f);
+			Assert.Equal(0, Gm.activeMissionsDone[0] + Gm.activeMissionsDone[1]);
+			ch.transform.position = new Vector3(101, -1.5f, 0); // 75 M.
+			Host.Run(0.3f);
+			Assert.Equal(1, Gm.activeMissionsDone[1]);
+			Assert.Equal(pickup ? 0 : 1, Gm.activeMissionsDone[0]);
+		}
+	}
 }
