@@ -429,4 +429,155 @@ public class PlatformEnemiesTests
 		Assert.Null(hero.transform.parent);
 		Assert.Equal(hero.transform, phys.transform.parent);
 	}
+
+	[Fact]
+	public void Yeti_WalksSeesAndRunsAtTheHero_HitsForThreeOnlyInItsSwing_AndItsStompCountsMission7()
+	{
+		Host.Reset();
+		GameObject yeti = null;
+		Level(new[] { 7, 0, 2 }, () =>
+		{
+			PlatformYeti y = P("yeti", typeof(Rigidbody), typeof(PlatformYeti)).GetComponent<PlatformYeti>();
+			P("yeti/Yeti_body", typeof(Animation));
+			P("yeti/Yeti_body/Bip02", typeof(Rigidbody), typeof(BoxCollider));
+			P("yeti/Yeti_body/eye", typeof(BoxCollider)).tag = "platformYeti";
+			P("yeti/Yeti_Physic", typeof(CapsuleCollider));
+			foreach (string n in "attackSound deathSound seeSound".Split(' ')) P("yeti/" + n, typeof(AudioSource));
+			foreach (Collider c in y.GetComponentsInChildren<Collider>()) c.gameObject.layer = 13;
+			y.walkSpeed = 1; y.runSpeed = 4; y.mushroomCount = 2; y.mushroom = O("mushroom");
+			yeti = Spawn(y.gameObject, -20, 1);
+		});
+		Transform eye = yeti.transform.Find("Yeti_body/eye");
+		Host.Run(0.3f);
+		Assert.Equal(Vector3.right, yeti.rigidbody.velocity);
+		yeti.transform.position = new Vector3(-6, 1, 0);
+		Host.Run(0.5f);
+		Assert.Equal(new Vector3(4, 0, 0), yeti.rigidbody.velocity);
+		Assert.True(yeti.transform.Find("seeSound").audio.isPlaying);
+		float z = hero.z;
+		Hit(eye);
+		yeti.transform.position = new Vector3(-1.2f, 1, 0);
+		Host.Run(0.6f);
+		Assert.InRange(z - hero.z, 0f, 0.1f);
+		Assert.True(yeti.GetComponent<PlatformYeti>().attacking);
+		Assert.Equal(Vector3.zero, yeti.rigidbody.velocity);
+		z = hero.z;
+		Hit(eye);
+		Host.Run(0.3f);
+		Assert.InRange(z - hero.z, 3f, 3.1f);
+		Assert.Equal(3, Count("coin(Clone)"));
+
+		// Nothing calls its die(companion): only the stomp kills a yeti.
+		yeti.SendMessage("OnCollisionEnter", Stomp(yeti, -8));
+		Host.Run(0.3f);
+		Assert.Equal(1, gm.activeMissions[0].temp);
+		Assert.Equal(2, Count("mushroom(Clone)"));
+		Assert.False(yeti.transform.Find("Yeti_Physic").collider.enabled);
+	}
+
+	[Fact]
+	public void Companion_WakesOnTheHero_FliesAtAGnomeItSeesOnce_KillsIt_AndEnemyDownSendsItBack()
+	{
+		Host.Reset();
+		GameObject ass = null, gnome = null;
+		Level(new[] { 4, 0, 2 }, () =>
+		{
+			PlatformAss a = P("ass", typeof(Rigidbody), typeof(CapsuleCollider), typeof(PlatformAss)).GetComponent<PlatformAss>();
+			a.flySpeed = 1;
+			P("ass/Flyng_ass", typeof(Animation));
+			P("ass/hitter", typeof(SphereCollider)).tag = "ass";
+			ass = Spawn(a.gameObject, 3, 2);
+			MeleeGnome();
+			P("gnome/awake", typeof(BoxCollider)).tag = "platformEnemy";
+			P("gnome/Blood", typeof(ParticleSystem));
+			gnome = Spawn(O("gnome"), 20);
+		});
+		Animation anim = ass.transform.Find("Flyng_ass").animation;
+		Collider awake = gnome.transform.Find("awake").collider;
+		Host.Frame();
+		Assert.True(anim.IsPlaying("idle"));
+		Assert.Equal(Vector3.zero, ass.rigidbody.velocity);
+		ass.SendMessage("OnTriggerEnter", phys);
+		Host.Frame();
+		Vector3 follow = hero.transform.position - ass.transform.position - hero.direction + Vector3.up;
+		Assert.Equal(follow, ass.rigidbody.velocity);
+		Assert.True(anim.IsPlaying("fly"));
+		Assert.Equal(12f, ass.GetComponent<CapsuleCollider>().height);
+
+		ass.SendMessage("OnTriggerEnter", awake);
+		Host.Frame();
+		Assert.Equal((gnome.transform.position - ass.transform.position).normalized * 10, ass.rigidbody.velocity);
+		gnome.SendMessage("OnTriggerEnter", ass.transform.Find("hitter").collider);
+		Assert.Equal(1, gm.activeMissionsDone[0]);
+		Assert.True(gnome.transform.Find("Blood").particleSystem.isPlaying);
+		Assert.False(gnome.transform.Find("Capsule").collider.enabled);
+		ass.SendMessage("OnTriggerEnter", awake);
+		Host.Frame();
+		Assert.Equal(follow, ass.rigidbody.velocity);
+	}
+
+	[Fact]
+	public void Breakables_CrateOnAHardVerticalHit_VaseMushroomsTurnCoins_RollerTurnsAtEachEnd_ZoomPoint()
+	{
+		Host.Reset();
+		GameObject crate = null, vase = null, zoom = null;
+		PlatformRoller roller = null;
+		Level(new[] { 0, 2, 4 }, () =>
+		{
+			O("mushroom").tag = "coin";
+			crate = O("crate", typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(PlatformCrate));
+			vase = O("vase", typeof(BoxCollider), typeof(AudioSource), typeof(Vazo));
+			foreach (GameObject g in new[] { crate, vase }) O(g.name + "/piece", typeof(Rigidbody), typeof(BoxCollider));
+			crate.GetComponent<PlatformCrate>().mushroom = vase.GetComponent<Vazo>().mushroom = O("mushroom");
+			crate.GetComponent<PlatformCrate>().mushroomCount = vase.GetComponent<Vazo>().mushroomCount = 2;
+			roller = At(O("roller", typeof(PlatformRoller)), 0, 3).GetComponent<PlatformRoller>();
+			roller.speed = 5;
+			At(O("roller/A"), 10, 3);
+			At(O("roller/B"), 14, 3);
+			O("roller/carBody");
+			zoom = O("zoom", typeof(Renderer), typeof(BoxCollider), typeof(PlatformZoomPoint));
+		});
+		Host.Frame();
+		Rigidbody piece = crate.transform.Find("piece").rigidbody;
+		crate.SendMessage("OnCollisionEnter", Host.Collision(phys, new Vector3(-20, -10, 0)));
+		Assert.True(piece.isKinematic);
+		Assert.False(piece.collider.enabled);
+		crate.SendMessage("OnCollisionEnter", Host.Collision(phys, new Vector3(0, 11, 0)));
+		Assert.False(piece.isKinematic);
+		Assert.True(piece.collider.enabled);
+		Assert.Equal(2, Count("mushroom(Clone)"));
+		Host.Run(0.5f);
+		Assert.True(crate == null);
+
+		vase.SendMessage("OnTriggerEnter", phys);
+		Assert.False(vase.transform.Find("piece").rigidbody.isKinematic);
+		GameObject m = GameObject.Find("mushroom(Clone)");
+		Host.Run(0.28f);
+		Assert.Equal("Untagged", m.tag);
+		Host.Run(0.04f);
+		Assert.Equal("coin", m.tag);
+		Assert.Equal(2, Count("mushroom(Clone)"));
+
+		// The roller set out from A = 10 and passed B = 14 at 0.8 s; it turns for half a second.
+		Transform body = roller.transform.Find("carBody");
+		Assert.Equal(Vector3.zero, roller.direction);
+		Assert.InRange(roller.transform.position.x, 14f, 14.2f);
+		Host.Run(0.5f);
+		Assert.Equal(Vector3.left, roller.direction);
+		Assert.Equal(180f, body.rotation.eulerAngles.y, 2);
+		Host.Run(0.9f);
+		Assert.Equal(Vector3.zero, roller.direction);
+		Assert.InRange(roller.transform.position.x, 9.8f, 10f);
+		Host.Run(0.5f);
+		Assert.Equal(Vector3.right, roller.direction);
+		Assert.Equal(0f, body.rotation.eulerAngles.y, 2);
+
+		PlatformCameraControl cam = C<PlatformCameraControl>("Main Camera");
+		zoom.transform.position = cam.transform.position;
+		Host.Frame();
+		Assert.Equal(15f, cam.z_distance);
+		zoom.transform.position += Vector3.right * 30;
+		Host.Frame();
+		Assert.Equal(10f, cam.z_distance);
+	}
 }
