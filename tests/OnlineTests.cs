@@ -244,7 +244,7 @@ public class OnlineTests : IDisposable
 	{
 		Host.Build(() =>
 		{
-			ngui = new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
+			ngui = Part(null, "Camera", 0, 0, -10).AddComponent<Camera>().gameObject.AddComponent<UICamera>();
 			popup = new GameObject("NetworkPopup").AddComponent<NetworkPopup_Controller>();
 			popup.bundle = bundle;
 			GameObject root = popup.gameObject, box = Part(root, "Container");
@@ -259,17 +259,20 @@ public class OnlineTests : IDisposable
 			popup.selected = Part(box, "Selected");
 			popup.icons = Enumerable.Range(0, 5).Select(i => Button(box, "Icon" + i, 2 * i - 4, -3)).ToArray();
 			foreach (GameObject g in popup.icons.Concat(new[] { box, popup.popupBg, popup.popupCamera.gameObject })) g.SetActive(false);
-			icon = new GameObject("NetworkIcon").AddComponent<NetworkPopup_Icon>();
+			icon = Part(null, "NetworkIcon", -6, 4).AddComponent<NetworkPopup_Icon>();
+			icon.gameObject.AddComponent<BoxCollider>();
 			icon.uiTexture = icon.gameObject.AddComponent<UITexture>();
 			icon.uiButtonMessage = icon.gameObject.AddComponent<UIButtonMessage>();
+			icon.uiButtonMessage.functionName = "buttonClicked";
 			icon.spinner = Part(icon.gameObject, "Spinner");
 			icon.spinnerTexture = icon.spinner.AddComponent<UITexture>();
 		});
 	}
 
-	static void TapOn(GameObject g)
+	// A tap where g is seen by the popup's camera, or by the menu's.
+	static void TapOn(GameObject g, Camera cam = null)
 	{
-		Camera cam = popup.popupCamera;
+		if (cam == null) cam = popup.popupCamera;
 		Vector3 at = cam.ViewportToScreenPoint(cam.WorldToViewportPoint(g.transform.position));
 		Host.Tap(new Vector3(at.x, at.y, 0));
 		Host.Frame();
@@ -324,19 +327,23 @@ public class OnlineTests : IDisposable
 		Host.Reset();
 		AdGate.Serve();
 		PlayerPrefs.SetInt("lastNetPop", (int)(DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds - 3000);
+		File.WriteAllBytes(IconFile, new byte[] { 1, 2, 3 }); // saved by that display
 		string log = Log(() => { PopupScene("net.example.game"); Host.Run(0.5f); });
 		Assert.Contains("NetworkPopupShouldWait", log);
 		Assert.False(NetworkPopup_Controller.isOpen || popup.popupContainer.gameObject.active);
-		Assert.False(icon.uiTexture.enabled || icon.uiButtonMessage.enabled);
+		Assert.True(icon.uiTexture.enabled && icon.uiButtonMessage.enabled);
 
-		icon.gameObject.SendMessage("buttonClicked");
+		TapOn(icon.gameObject, ngui.camera);
 		Assert.True(icon.spinner.active);
 		Host.Frame();
 		Assert.NotEqual(0f, icon.spinner.transform.localRotation.eulerAngles.z);
 		Host.Run(0.5f);
 		Assert.True(NetworkPopup_Controller.isOpen && popup.popupContainer.gameObject.active);
 		Assert.False(icon.spinner.active);
-		Assert.True(icon.uiTexture.enabled && icon.uiButtonMessage.enabled);
+
+		// While the popup is open the menu's camera takes no tap.
+		TapOn(icon.gameObject, ngui.camera);
+		Assert.False(icon.spinner.active);
 	}
 
 	[Fact]
@@ -349,6 +356,10 @@ public class OnlineTests : IDisposable
 		Assert.False(NetworkPopup_Controller.isOpen || popup.popupContainer.gameObject.active);
 		Assert.False(File.Exists(IconFile));
 		Assert.True(ngui.mUseMouseInput);
+		// With no icon saved, the icon is switched off and takes no tap.
+		Assert.False(icon.uiButtonMessage.enabled);
+		TapOn(icon.gameObject, ngui.camera);
+		Assert.False(icon.spinner.active);
 	}
 
 	[Fact]

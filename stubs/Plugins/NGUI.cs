@@ -43,14 +43,41 @@ public class UITexture : UIWidget
 {
 }
 
-/// <summary>Sends a message when its object is clicked; the scripts only switch it on and off.</summary>
+/// <summary>On a click, while enabled, sends functionName to target (its own object when none is set).</summary>
 public class UIButtonMessage : MonoBehaviour
 {
+	public GameObject target;
+	public string functionName;
+
+	void OnClick()
+	{
+		if (enabled) (target != null ? target : gameObject).SendMessage(functionName);
+	}
 }
 
-/// <summary>The camera that feeds NGUI its mouse and touch input.</summary>
+/// <summary>The camera that feeds NGUI its mouse and touch input: a released button 0 or an ended
+/// touch, where that input is used, sends OnClick to the object its ray hits there.</summary>
 public class UICamera : MonoBehaviour
 {
 	public bool mUseMouseInput = true;
 	public bool mUseTouchInput = true;
+
+	void Update()
+	{
+		foreach (Touch t in Input.touches)
+		{
+			if (mUseTouchInput && t.phase == TouchPhase.Ended)
+			{
+				Click(t.position);
+				return;
+			}
+		}
+		if (mUseMouseInput && Input.GetMouseButtonUp(0)) Click(Input.mousePosition);
+	}
+
+	void Click(Vector3 screenPosition)
+	{
+		RaycastHit hit;
+		if (Physics.Raycast(camera.ScreenPointToRay(screenPosition), out hit)) hit.collider.gameObject.SendMessage("OnClick");
+	}
 }
