@@ -99,6 +99,11 @@ public class GameManager : MonoBehaviour {
 		mushroomRecord = PlayerPrefs.GetInt("mushroom-record", 0);
 		GameCount = PlayerPrefs.GetInt("game-count", 0);
 		SetLanguage(PlayerPrefs.GetString("language", "EN"));
+		// A fresh game wears the plain costume, the shops' "original".
+		if(PlayerPrefs.GetString("active-costume") == "")
+		{
+			PlayerPrefs.SetString("active-costume", "original");
+		}
 
 		// The slots start with the first three entries of MissionList.
 		nextMission = PlayerPrefs.GetInt("mission-next", 3);
@@ -237,7 +242,17 @@ public class GameManager : MonoBehaviour {
 		PlayerPrefs.SetInt("mission-" + index + "-done", 1);
 
 		UIController ui = GameObject.Find("UI Controller").GetComponent<UIController>();
-		ui.StartCoroutine(ui.ShowMissionComplete(index, activeMissions[index]));
+		ui.StartCoroutine(ShowMissionComplete(ui, index, activeMissions[index]));
+	}
+
+	/// <summary>
+	/// Plays the pop-up a frame later, once the level's Start methods have run: a mission may be
+	/// completed while its level is still waking.
+	/// </summary>
+	private IEnumerator ShowMissionComplete(UIController ui, int index, ActiveMission am)
+	{
+		yield return null;
+		ui.StartCoroutine(ui.ShowMissionComplete(index, am));
 	}
 
 	/// <summary>
@@ -267,10 +282,15 @@ public class GameManager : MonoBehaviour {
 
 	/// <summary>
 	/// Puts the next MissionList entry not yet given into the slot, with a fresh count, and
-	/// returns it. Once the list is used up it starts again from its first entry.
+	/// returns it. An entry whose mission another slot holds unfinished is passed over, as the
+	/// callers find a slot by the mission's id. Once the list is used up it starts again from its first entry.
 	/// </summary>
 	public ActiveMission GetNewForCompleted(int index)
 	{
+		while(FindMissionIndex(Mission.MissionList[nextMission % Mission.MissionList.Length].mission.missionID) != -1)
+		{
+			nextMission++;
+		}
 		SetMission(index, nextMission % Mission.MissionList.Length);
 		nextMission++;
 		activeMissionsDone[index] = 0;

@@ -58,6 +58,7 @@ public class GameManagerTests
 		gm.CompleteMission(4);
 		Assert.Equal(1, gm.activeMissionsDone[2]);
 		Assert.Equal(1, gm.activeMissions[2].hasDone);
+		Host.Frame();
 		Assert.Equal(new[] { 2 }, ui.completed);
 		Assert.Same(gm.GetActiveMission(2), ui.shown[0]);
 		Assert.Equal(0, gm.activeMissionsDone[0]);

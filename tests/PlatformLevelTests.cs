@@ -61,10 +61,10 @@ public class PlatformLevelTests
 	static void Level(int day, bool isTut = false)
 	{
 		coins.Clear();
-		PlayerPrefs.SetString("active-costume", "original");
+		GameObject kept = GameObject.Find("GameManager"); // the menu's, when a test made it
 		Host.Build(() =>
 		{
-			gm = O("GameManager").AddComponent<GameManager>();
+			gm = kept != null ? kept.GetComponent<GameManager>() : O("GameManager").AddComponent<GameManager>();
 			gm.GameDay = day;
 			O("Interstitials").AddComponent<Interstitials>();
 			O("Music").AddComponent<AudioSource>().gameObject.AddComponent<Music>();
@@ -99,12 +99,12 @@ public class PlatformLevelTests
 			O("Background").AddComponent<GUITexture>();
 			O("Snowing");
 
-			PlatformUIController uic = O("UI Controller").AddComponent<PlatformUIController>(); // starts before the hero, which may pop a mission up
-			uic.isTut = isTut;
 			GameObject ch = O("Char(Clone)");
 			ch.AddComponent<Rigidbody>();
-			hero = ch.AddComponent<PlatformCharacter>();
+			hero = ch.AddComponent<PlatformCharacter>(); // starts before the HUD: it may complete a mission
 			hero.isTut = isTut;
+			PlatformUIController uic = O("UI Controller").AddComponent<PlatformUIController>();
+			uic.isTut = isTut;
 			GameObject orig = O("original", ch), punk = O("punk", ch);
 			orig.AddComponent<Animation>(); punk.AddComponent<Animation>();
 			ch.AddComponent<PlatformClothManager>().goblins = new[] { orig, punk };
@@ -242,6 +242,20 @@ public class PlatformLevelTests
 		Host.Run(10);
 		Assert.Equal(3, Application.loadedLevel);
 		Assert.Equal(1, gm.activeMissionsDone[0]);
+	}
+
+	[Fact]
+	public void AMissionCompletedWhileTheLevelWakes_IsSavedAtOnce_AndPopsUpOnceTheLevelHasStarted()
+	{
+		Host.Reset();
+		PlayerPrefs.SetInt("mission-0-item", 27); // PLAY BETWEEN THE HOURS [X]
+		Host.Build(() => O("GameManager").AddComponent<GameManager>());
+		GameObject.Find("GameManager").GetComponent<GameManager>().activeMissions[0].number = System.DateTime.Now.Hour;
+		Level(1);
+		Assert.Equal(1, PlayerPrefs.GetInt("mission-0-done"));
+		Host.Run(0.5f);
+		Assert.NotNull(GameObject.Find("cEasy(Clone)"));
+		Assert.Equal(gm.GetMissionText(0), Text("temp-mission-text"));
 	}
 
 	[Fact]

@@ -166,7 +166,7 @@ public class ShopTests
 		Assert.True(Playing("notEnoughSound"));
 		Assert.Equal(90, Gm.TotalMushrooms);
 		Assert.Equal(0, PlayerPrefs.GetInt("punk-owned"));
-		Assert.Equal("", PlayerPrefs.GetString("active-costume"));
+		Assert.Equal("original", PlayerPrefs.GetString("active-costume"));
 		Assert.Equal("300", Label(shop.costumesList, 2));
 
 		Swipe(100f);

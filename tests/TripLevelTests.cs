@@ -219,7 +219,7 @@ public class TripLevelTests
 		Assert.Equal("30 M", Label("trip-meter-count"));
 		Assert.Equal(1, gm.Level);
 		Assert.Equal(0.66f, GameObject.Find("circle-bar").GetComponent<UIWidget>().material.GetFloat("_Cutoff"), 1);
-		Assert.Equal(4, gm.activeMissions[0].mission.missionID);
+		Assert.Equal(0, gm.activeMissionsDone[0]); // a new mission in the slot
 		Assert.Equal(gm.GetMissionText(0), Label("mission-1-holder/text"));
 		Assert.Equal(Vector3.zero, ui.nextDay.transform.localPosition);
 
@@ -353,7 +353,7 @@ public class TripLevelTests
 	}
 
 	[Fact]
-	public void EveryThirdLevel_PaysAGift_ThenShopLoadsLevel4()
+	public void EveryThirdLevel_PaysAGift_TheDoneSlotPassesOverAMissionAnotherHolds_ThenShopLoadsLevel4()
 	{
 		Host.Reset();
 		PlayerPrefs.SetInt("level", 2);
@@ -366,6 +366,9 @@ public class TripLevelTests
 		Assert.Equal("200", Label("gift-count")); // 200 + 1 * 35 = 235, down to 200
 		Assert.Equal(200, Gm.TotalMushrooms);
 		Assert.Equal("2", Label("level-count"));
+		// "EAT 5" done: the next entry, "KILL 3 GNOMES", is passed over while slot 2 holds "KILL 1 GNOMES", where a kill counts.
+		Assert.Same(Mission.MissionList[4].mission, Gm.activeMissions[0].mission);
+		Assert.Equal(2, Gm.FindMissionIndex(4));
 
 		Tap("shop-button");
 		Host.Run(1);
