@@ -742,6 +742,7 @@ public class PlatformUIController : UIController
 
 		yield return new WaitForSeconds(0.5f);
 		homeButton.SetActive(true);
+		shroomText.text = gm.TotalMushrooms + "";
 		shroomText.gameObject.SetActive (true);
 		shroomIcon.SetActive (true);
 	} 

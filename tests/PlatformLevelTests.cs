@@ -326,16 +326,20 @@ public class PlatformLevelTests
 		WebSettings.interstitialPrimary = "admob";
 		try
 		{
+			PlayerPrefs.SetInt("total-mushrooms", 247);
 			Level(3);
 			Host.Run(2);
 			// Day 3 waits in the start state, the meter at half and not draining.
 			Assert.Equal(7.75f, hero.z);
 			Assert.NotNull(GameObject.Find("shop-button"));
-			Host.Run(45, 0.1f);
+			Host.Run(1.5f);
+			for (int i = 0; i < 2; i++) hero.gameObject.SendMessage("OnTriggerEnter", GameObject.Find("forest(Clone)/coin").collider);
+			Host.Run(60, 0.1f);
 			Assert.True(hero.isDead);
 			Assert.True(GameObject.Find("Main Camera").audio.isPlaying);
 			Assert.Equal(Vector3.zero, GameObject.Find("PanelLost").transform.localPosition);
 			Assert.Equal("250", Text("continue-cost"));
+			Assert.Equal("249", Text("shroom-text")); // the bank with this day's mushrooms
 			Assert.Contains("displayInterstital()", AdMob.Calls);
 			Assert.Null(GameObject.Find("pause-button"));
 			Assert.NotNull(GameObject.Find("home-button"));
