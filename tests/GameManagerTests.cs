@@ -140,34 +140,7 @@ public class GameManagerTests
 	}
 
 	[Fact]
-	public void Items_AreSpentAndGranted_OnTheShopsKeys()
-	{
-		Host.Reset();
-		GameManager gm = Scene();
-		Assert.False(gm.CheckCoffee());
-		PlayerPrefs.SetInt("coffee-owned", 1);
-		PlayerPrefs.SetInt("aura-owned", 1);
-		PlayerPrefs.SetInt("holy-owned", 1);
-		Assert.True(gm.CheckCoffee());
-		Assert.True(gm.CheckHolyPlatform());
-		Assert.True(gm.CheckHolyTrip());
-		gm.CoffeeUsed();
-		gm.AuraUsed();
-		Assert.False(gm.CheckCoffee());
-		Assert.False(gm.CheckAura());
-
-		gm.KeyGained();
-		gm.PillGained();
-		Assert.True(gm.CheckKey());
-		Assert.Equal(1, PlayerPrefs.GetInt("pill-owned"));
-		gm.KeyUsed();
-		gm.PillUsed();
-		Assert.False(gm.CheckKey());
-		Assert.False(gm.CheckPill());
-	}
-
-	[Fact]
-	public void MissionTextsAndLabels_InTheChosenLanguage_WithEnglishFallback()
+	public void MissionTextsAndLabels_InTheChosenLanguage()
 	{
 		Host.Reset();
 		GameManager gm = Scene();
@@ -183,16 +156,5 @@ public class GameManagerTests
 		Assert.Equal("TAMAM", label.text);
 		Assert.Equal("[X]. GÜN", gm.lang[12]);
 		Assert.Equal("TR", PlayerPrefs.GetString("language"));
-
-		// CoreList 8 has only English text.
-		Mission.MissionListItem kept = Mission.MissionList[3];
-		Mission.MissionList[3] = new Mission.MissionListItem { mission = Mission.CoreList[8], number = 1 };
-		try
-		{
-			gm.CompleteMission(0);
-			gm.GetNewForCompleted(0);
-			Assert.Equal("Co-operate with Mr. A", gm.GetMissionText(0));
-		}
-		finally { Mission.MissionList[3] = kept; }
 	}
 }

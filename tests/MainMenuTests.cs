@@ -223,6 +223,7 @@ public class MainMenuTests
 		AudioSource music = GameObject.Find("Music").audio;
 		Assert.Equal("sound-off", sprite.spriteName);
 		Assert.False(music.isPlaying);
+		Assert.Null(music.clip); // muted, the music takes no clip for the menu
 
 		Tap("sound-button");
 		Assert.Equal("sound-on", sprite.spriteName);
@@ -290,28 +291,5 @@ public class MainMenuTests
 		Assert.Equal("ES", PlayerPrefs.GetString("language"));
 		Assert.Same(gm, GameObject.Find("GameManager").GetComponent<GameManager>());
 		Assert.Equal("COME 5 CHAMPIÑONES EN EL MUNDO REAL", Label("missions/mission-1-holder/text"));
-	}
-
-	[Fact]
-	public void Music_PlatformAndTripClipsAndVolumes_TripFadesIn_MuteHoldsThem()
-	{
-		Menu();
-		Music music = GameObject.Find("Music").GetComponent<Music>();
-		AudioSource audio = music.audio;
-		music.PlayForPlatform();
-		Assert.Same(music.platformMusic, audio.clip);
-		Assert.Equal(0.75f, audio.volume);
-
-		music.PlayForTrip();
-		Assert.Same(music.tripMusic, audio.clip);
-		Assert.True(audio.isPlaying);
-		Assert.True(audio.volume < 0.1f);
-		Host.Run(1f);
-		Assert.True(audio.volume >= 0.75f);
-
-		music.Mute();
-		music.PlayForPlatform();
-		Assert.False(audio.isPlaying);
-		Assert.Same(music.tripMusic, audio.clip);
 	}
 }

@@ -147,6 +147,16 @@ public class PlatformEnemiesTests
 
 	static void Hit(Component by) { hero.gameObject.SendMessage("OnTriggerEnter", by.collider); }
 
+	// A key picked up, then the HUD's key button tapped, as the player uses it.
+	static void Key()
+	{
+		GameObject key = new GameObject("key");
+		key.tag = "platformKey";
+		Hit(key.AddComponent<BoxCollider>());
+		Host.Tap(new Vector3(480, 320, 0));
+		Host.Run(0.1f);
+	}
+
 	static Collision Stomp(GameObject enemy, float vy)
 	{
 		return Host.Collision(phys, new Vector3(0, vy, 0), Host.Contact(enemy.GetComponentsInChildren<Collider>()[0], phys, enemy.transform.position, Vector3.up));
@@ -331,8 +341,8 @@ public class PlatformEnemiesTests
 			O("vault/vault_door", typeof(Animation));
 		});
 		Host.Frame();
-		hero.StartCoroutine(hero.Key());
-		vault.StartCoroutine(vault.OpenVault());
+		Key();
+		Assert.True(gm.CheckKey());
 		Assert.Equal(0, gm.activeMissions[0].temp);
 		Assert.False(O("vault/vault_door").animation.IsPlaying("vault_open"));
 
@@ -343,7 +353,7 @@ public class PlatformEnemiesTests
 			dice.roll = r[0];
 			gm.PillUsed(); gm.CoffeeUsed();
 			int mushrooms = gm.TotalMushrooms;
-			hero.StartCoroutine(hero.Key());
+			Key();
 			char got = gm.CheckPill() ? 'P' : gm.CheckCoffee() ? 'C' : gm.TotalMushrooms == mushrooms + 1000 ? 'M' : '-';
 			Assert.Equal((char)r[1], got);
 		}
@@ -353,9 +363,9 @@ public class PlatformEnemiesTests
 		vault.gameObject.SendMessage("OnTriggerExit", phys);
 		Assert.Null(hero.activeVault);
 		dice.roll = 10;
-		hero.StartCoroutine(hero.Key());
-		vault.StartCoroutine(vault.OpenVault());
+		Key();
 		Assert.False(gm.CheckPill());
+		Assert.True(gm.CheckKey());
 	}
 
 	[Fact]

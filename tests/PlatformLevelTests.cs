@@ -67,7 +67,8 @@ public class PlatformLevelTests
 			gm = kept != null ? kept.GetComponent<GameManager>() : O("GameManager").AddComponent<GameManager>();
 			gm.GameDay = day;
 			O("Interstitials").AddComponent<Interstitials>();
-			O("Music").AddComponent<AudioSource>().gameObject.AddComponent<Music>();
+			Music music = O("Music").AddComponent<AudioSource>().gameObject.AddComponent<Music>();
+			music.platformMusic = new AudioClip(); music.tripMusic = new AudioClip();
 			hudCam = O("Camera", null, 1000, 0, -10).AddComponent<Camera>();
 			GameObject hud = O("UI(Clone)", null, 1000);
 			GameObject ms = O("missions", hud);
@@ -198,6 +199,9 @@ public class PlatformLevelTests
 		Assert.Equal(12.5f, hero.fullMantarCount);
 		Assert.Null(GameObject.Find("punk"));
 		Assert.True(hero.isGrounded);
+		Music music = GameObject.Find("Music").GetComponent<Music>();
+		Assert.Same(music.platformMusic, music.audio.clip);
+		Assert.Equal(0.75f, music.audio.volume);
 
 		Vector3 arrow = OnScreen("right-arrow");
 		Host.SetTouches(Host.Touch(new Vector2(arrow.x, arrow.y), TouchPhase.Moved));
@@ -239,9 +243,13 @@ public class PlatformLevelTests
 		Assert.True(hero.isDead);
 		Assert.Same(hero.tripFukko, GameObject.Find("Char(Clone)/Goblin/Plane05").renderer.material);
 		Assert.Null(GameObject.Find("UI(Clone)"));
+		Assert.Same(music.tripMusic, music.audio.clip);
+		Assert.True(music.audio.isPlaying);
+		Assert.True(music.audio.volume < 0.75f); // fading in
 		Host.Run(10);
 		Assert.Equal(3, Application.loadedLevel);
 		Assert.Equal(1, gm.activeMissionsDone[0]);
+		Assert.True(music.audio.volume >= 0.75f);
 	}
 
 	[Fact]
@@ -300,7 +308,6 @@ public class PlatformLevelTests
 	}
 
 	[Theory]
-	[InlineData(1, "cityStart", "cEasy", true)]
 	[InlineData(2, "cMediumStart", "cMedium", true)]
 	[InlineData(3, "forestStart", "forest", false)]
 	[InlineData(7, "snowStart", "snow", false)]

@@ -248,7 +248,8 @@ public class ShopTests
 		Assert.Equal(5, Gm.TotalMushrooms);
 
 		IAP.PurchasesPay = true;
-		Tap(0f, -100f);
+		try { Tap(0f, -100f); }
+		finally { IAP.PurchasesPay = false; }
 		Assert.Equal(1005, Gm.TotalMushrooms);
 		Assert.Equal("1005", Bank);
 	}

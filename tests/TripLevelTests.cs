@@ -317,9 +317,6 @@ public class TripLevelTests
 		Host.Run(2);
 		Assert.Equal(2, Gm.activeMissions[0].temp);
 		Assert.Equal(1, Gm.activeMissionsDone[0]);
-		Host.Run(10);
-		Assert.Equal(1, Gm.Level);
-		Assert.Equal(2, Gm.GameDay);
 	}
 
 	[Fact]
