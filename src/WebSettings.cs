@@ -38,10 +38,10 @@ public class WebSettings : MonoBehaviour {
 	private static string WebSettingsUrl = "https://gamecenter.example/mushboom/settings.php"; 
 
 	/// <summary>
-	/// Runs at object construction, before any Start, so readers see stored values, or the defaults
-	/// above when nothing is stored.
+	/// Runs at Awake, before any Start, so readers see stored values, or the defaults above when
+	/// nothing is stored.
 	/// </summary>
-	public WebSettings(){
+	void Awake(){
 		_loadPrefValues();
 	}
 	

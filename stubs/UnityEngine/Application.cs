@@ -80,16 +80,22 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue)
 		{
 			object v;
+			Check();
 			return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue)
 		{
 			object v;
+			Check();
 			return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
 		}
-		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetString(string key, string value) { values[key] = value; }
+		static void Check()
+		{
+			if (Engine.constructing) throw new InvalidOperationException("PlayerPrefs may not be used in a MonoBehaviour constructor or field initializer; use Awake or Start.");
+		}
+		public static void SetInt(string key, int value) { Check(); values[key] = value; }
+		public static void SetString(string key, string value) { Check(); values[key] = value; }
 		public static void DeleteAll() { values.Clear(); }
 	}
 

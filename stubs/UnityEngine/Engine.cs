@@ -30,6 +30,8 @@ namespace UnityEngine
 		internal static readonly List<AsyncOperation> asyncLoads = new List<AsyncOperation>();
 		internal static readonly Dictionary<int, Action> levels = new Dictionary<int, Action>();
 		internal static int defer, seq, pendingLoad = -1;
+		// True while a component's constructor runs, where Unity refuses PlayerPrefs.
+		internal static bool constructing;
 
 		// ---- reflection, cached per type ----
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -69,7 +71,10 @@ namespace UnityEngine
 		// ---- components and lifecycle ----
 		internal static Component AddComponent(GameObject g, Type type)
 		{
-			Component c = (Component)Activator.CreateInstance(type, true);
+			constructing = true;
+			Component c;
+			try { c = (Component)Activator.CreateInstance(type, true); }
+			finally { constructing = false; }
 			c.go = g;
 			g.components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
