@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 public class D3LevelArranger : MonoBehaviour {
 	
@@ -67,7 +68,8 @@ public class D3LevelArranger : MonoBehaviour {
 		_end.collider.enabled = false;
 		_end.renderer.enabled = false;
 		
-		foreach(Transform child in preset.transform)
+		// Over a copy of the children: a coin unparented below would shift the next child past the loop.
+		foreach(Transform child in preset.transform.Cast<Transform>().ToArray())
 		{
 			if(child.name=="_coin")
 			{

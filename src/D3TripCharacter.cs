@@ -448,7 +448,7 @@ public class D3TripCharacter : MonoBehaviour
     /// </summary>
     public bool isGrounded()
     {
-        return Physics.Raycast(transform.position + Vector3.forward * .5f, -Vector3.up, distToGround + 0.2f, layerMask) ||
-            Physics.Raycast(transform.position + Vector3.back * .5f, -Vector3.up, distToGround + 0.2f, layerMask);
+        return Physics.Raycast(transform.position + Vector3.right * .5f, -Vector3.up, distToGround + 0.2f, layerMask) ||
+            Physics.Raycast(transform.position + Vector3.left * .5f, -Vector3.up, distToGround + 0.2f, layerMask);
     }
 }

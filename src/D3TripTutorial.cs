@@ -38,6 +38,7 @@ public class D3TripTutorial : MonoBehaviour {
         OK.GetComponent<UIWidget>().color = blackHidden;
         black.GetComponent<UIWidget>().color = blackHidden;
         black.collider.enabled = false;
+        OK.collider.enabled = false;
         bubble.SetActive(false);
         Activate(tut1, false);
         Activate(tut2, false);
@@ -124,6 +125,8 @@ public class D3TripTutorial : MonoBehaviour {
         else
         {
             bubble.SetActive(false);
+            // OK takes a tap only while it is shown, so a step closes once.
+            OK.collider.enabled = false;
             TweenPosition tp = TweenPosition.Begin(dayi, .5f, dayiHidden);
             tp.method = NTweener.Method.EaseInOut;
 
@@ -166,6 +169,7 @@ public class D3TripTutorial : MonoBehaviour {
             yield return new WaitForSeconds(.00005f);
             TweenColor tc2 = TweenColor.Begin(OK, .5f, blackVisible);
             tc2.method = NTweener.Method.EaseInOut;
+            OK.collider.enabled = true;
         }
 
     }

@@ -55,7 +55,7 @@ public class TripLevelTests
 			p.AddComponent<BoxCollider>(); p.AddComponent<MeshRenderer>();
 		}
 		Go("_coin", section.transform, 10);
-		Pickup("coin", section.transform).AddComponent<MeshRenderer>();
+		for (int i = 0; i < 2; i++) Pickup("coin", section.transform).AddComponent<MeshRenderer>();
 		GameObject coins = Host.Prefab("coins");
 		for (int i = 0; i < 3; i++) Pickup("coin", coins.transform).AddComponent<MeshRenderer>();
 		GameObject acne = Host.Prefab("acne");
@@ -256,6 +256,7 @@ public class TripLevelTests
 		Assert.True(tut.dayi.animation.IsPlaying("idle"));
 		Assert.True(tut.dayi.animation["idle"].time > 0.5f); // sampled in real time
 
+		Host.Run(0.5f); // OK shows half a second after the step
 		Tap("OK");
 		Assert.False(tut.tut1[0].active || tut.bubble.active);
 		Assert.False(ch.transform.Find("jumpSound").audio.isPlaying); // the overlay took the tap
@@ -264,6 +265,7 @@ public class TripLevelTests
 		Assert.False(tut.tut2[0].active);
 		Host.Run(2.6f);
 		Assert.True(tut.tut2[0].active);
+		Host.Run(0.5f);
 		Tap("OK");
 		Host.Run(0.6f);
 		Assert.Equal(1f, Time.timeScale);
@@ -283,7 +285,9 @@ public class TripLevelTests
 		Level(3, false);
 		Host.Frame();
 		Assert.Equal(2f, ch.transform.Find("trig").GetComponent<SphereCollider>().radius);
-		Assert.Same(GameObject.Find("LevelArranger").GetComponent<D3LevelArranger>().holyMushroom, GameObject.Find("coin").renderer.material);
+		// Every coin, the section's two side by side among them.
+		for (GameObject g; (g = GameObject.Find("coin")) != null; g.name = "seen")
+			Assert.Same(GameObject.Find("LevelArranger").GetComponent<D3LevelArranger>().holyMushroom, g.renderer.material);
 		Touch(Pickup("coin"));
 		Assert.Equal(2, ui.collectedMantar);
 		Assert.Equal(2, Gm.TotalMushrooms);

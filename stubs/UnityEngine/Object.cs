@@ -291,6 +291,7 @@ namespace UnityEngine
 
 		public void Translate(Vector3 translation) { position = position + rotation * translation; }
 
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+		// As in Unity, by index over the live children: a child unparented mid-loop shifts the next one past it.
+		public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 	}
 }
