@@ -41,13 +41,13 @@ public class PlatformCrate : MonoBehaviour {
 	}
 
 	void Break(){
-		collider.enabled = false;
-
 		Rigidbody[] children = transform.GetComponentsInChildren<Rigidbody>();
 		foreach(Rigidbody child in children){
 			child.isKinematic = false;
 			child.gameObject.collider.enabled = true;
 		}
+		// After the loop, which also finds the crate's own body.
+		collider.enabled = false;
 		StartCoroutine(InstantiateMushroom());
 
     }

@@ -171,6 +171,7 @@ public class PlatformGnomeFlying : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		TweenColor.Begin(transform.Find("gnome_body/Plane05").gameObject, 1f, new Color(1, 1, 1, 0));
 		yield return new WaitForSeconds(1.5f);
+		Destroy(gameObject);
 	}
 	void OnTriggerEnter(Collider col){
 		string colTag = col.gameObject.tag;

@@ -148,8 +148,8 @@ public class PlatformGnomeMelee : MonoBehaviour {
 		Rigidbody[] rigids = transform.FindChild("gnome_body").GetComponentsInChildren<Rigidbody>();
 		foreach(Rigidbody r in rigids) {
 			r.isKinematic = !active;		
-			// Locks every limb's x position, even outside ragdoll mode.
-			r.constraints = RigidbodyConstraints.FreezePositionX;
+			// Locks every limb's z position, even outside ragdoll mode.
+			r.constraints = RigidbodyConstraints.FreezePositionZ;
 		}
 		
 		if(active)

@@ -227,7 +227,7 @@ public class PlatformGnomeRanged : MonoBehaviour {
 		Rigidbody[] rigids = transform.FindChild("gnome_body").GetComponentsInChildren<Rigidbody>();
 		foreach(Rigidbody r in rigids) {
 			r.isKinematic = !active;
-			r.constraints = RigidbodyConstraints.FreezePositionX;
+			r.constraints = RigidbodyConstraints.FreezePositionZ;
 		}
 		
 		if(active)

@@ -303,14 +303,22 @@ public class PlatformEnemiesTests
 	public void Bodies_FadeAway_UnlessMission21KeepsThemForThePit()
 	{
 		Host.Reset();
-		GameObject gnome = null;
-		Level(new[] { 0, 2, 4 }, () => gnome = Spawn(MeleeGnome(), -1.2f));
+		GameObject gnome = null, flying = null;
+		Level(new[] { 0, 2, 4 }, () =>
+		{
+			gnome = Spawn(MeleeGnome(), -1.2f);
+			flying = Spawn(Gnome<PlatformGnomeFlying>("flying", "FGnome_Controller_ROOT/FGnome_Controller_Belly/FGnome_RootBone", "platformGnomeFlying").gameObject, 30, 3);
+		});
 		Host.Frame();
 		gnome.SendMessage("OnCollisionEnter", Stomp(gnome, -8));
+		hero.rigidbody.velocity = new Vector3(0, -6, 0);
+		flying.SendMessage("OnTriggerEnter", phys);
 		Host.Run(5.3f);
 		Assert.Equal(0f, gnome.transform.Find("gnome_body/Plane05").renderer.material.color.a);
 		Host.Run(0.5f);
 		Assert.True(gnome == null);
+		Host.Run(0.3f);
+		Assert.True(flying == null);
 
 		Host.Reset();
 		Level(new[] { 21, 2, 4 }, () =>
@@ -489,7 +497,7 @@ public class PlatformEnemiesTests
 	public void Companion_WakesOnTheHero_FliesAtAGnomeItSeesOnce_KillsIt_AndEnemyDownSendsItBack()
 	{
 		Host.Reset();
-		GameObject ass = null, gnome = null;
+		GameObject ass = null, gnome = null, ranged = null;
 		Level(new[] { 4, 0, 2 }, () =>
 		{
 			PlatformAss a = P("ass", typeof(Rigidbody), typeof(CapsuleCollider), typeof(PlatformAss)).GetComponent<PlatformAss>();
@@ -501,6 +509,7 @@ public class PlatformEnemiesTests
 			P("gnome/awake", typeof(BoxCollider)).tag = "platformEnemy";
 			P("gnome/Blood", typeof(ParticleSystem));
 			gnome = Spawn(O("gnome"), 20);
+			ranged = Spawn(Gnome<PlatformGnomeRanged>("ranged", Root, "Untagged").gameObject, -20);
 		});
 		Animation anim = ass.transform.Find("Flyng_ass").animation;
 		Collider awake = gnome.transform.Find("awake").collider;
@@ -524,6 +533,11 @@ public class PlatformEnemiesTests
 		ass.SendMessage("OnTriggerEnter", awake);
 		Host.Frame();
 		Assert.Equal(follow, ass.rigidbody.velocity);
+
+		// Its kills are knocked away from it, sideways.
+		ranged.SendMessage("OnTriggerEnter", ass.transform.Find("hitter").collider);
+		Assert.True(gnome.transform.Find("gnome_body/" + Root).rigidbody.velocity.x > 40);
+		Assert.True(ranged.transform.Find("gnome_body/" + Root).rigidbody.velocity.x < -40);
 	}
 
 	[Fact]
@@ -555,6 +569,7 @@ public class PlatformEnemiesTests
 		crate.SendMessage("OnCollisionEnter", Host.Collision(phys, new Vector3(0, 11, 0)));
 		Assert.False(piece.isKinematic);
 		Assert.True(piece.collider.enabled);
+		Assert.False(crate.collider.enabled);
 		Assert.Equal(2, Count("mushroom(Clone)"));
 		Host.Run(0.5f);
 		Assert.True(crate == null);

@@ -75,6 +75,9 @@ namespace UnityEngine
 				case ForceMode.Impulse: velocity = velocity + force * (1f / mass); break;
 				default: velocity = velocity + force * (Time.fixedDeltaTime / mass); break;
 			}
+			// A frozen axis keeps no velocity.
+			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity = new Vector3(0f, velocity.y, velocity.z);
+			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity = new Vector3(velocity.x, velocity.y, 0f);
 		}
 		public void AddTorque(Vector3 torque)
 		{
