@@ -28,7 +28,7 @@ public class CameraShake : MonoBehaviour {
 	{
 		// The willShake flag keeps a second effect from starting while one is running.
 		if(!willShake)
-			StartCoroutine(DoEffect());
+			StartCoroutine("DoEffect");
 	}
 	
 	/// <summary>
@@ -58,7 +58,7 @@ public class CameraShake : MonoBehaviour {
 			// itself, so it repeats until StopShake.
 			if(willShake){
 				willShake=false;
-				StartCoroutine(DoEffect());
+				StartCoroutine("DoEffect");
 			}
 		}
 	}

@@ -29,7 +29,7 @@ public class PlatformCharacter : MonoBehaviour {
 	public float z;
 	/// <summary>
 	/// Remembers instance IDs of collected coins so a coin that fires its trigger twice counts
-	/// once. mantarIndex is never reset, so more than 500 pickups would index past the end.
+	/// once. Past 500 pickups the oldest IDs are overwritten.
 	/// </summary>
 	private int[] coinList=new int[500];
 	private int mushIncrease=1;
@@ -745,7 +745,7 @@ public class PlatformCharacter : MonoBehaviour {
 	{
 		if(!SearchArray(coinList,coin.GetInstanceID()))
 		{
-			coinList[mantarIndex]=coin.GetInstanceID();
+			coinList[mantarIndex%coinList.Length]=coin.GetInstanceID();
 			coin.GetComponent<Collider>().enabled=false;
 			coin.transform.parent=cam.transform;
 			gm.TotalMushrooms+=mushIncrease;

@@ -6,7 +6,7 @@ public class PlatformClothManager : MonoBehaviour {
 	
 	void Awake()
 	{
-		string active=PlayerPrefs.GetString("active-costume");
+		string active=PlayerPrefs.GetString("active-costume","original");
 		
 		foreach(GameObject goblin in goblins)
 		{

@@ -82,8 +82,7 @@ public class PlatformLevelArrangerTest : MonoBehaviour {
 		{
 			ActiveMission am = gm.GetActiveMission(index);
 			int hour = System.DateTime.Now.Hour;
-			// Counts any hour at or past the mission number as a match, not only the exact hour.
-			if(hour >= am.number){
+			if(hour == am.number){
 				gm.CompleteMission(9);
 			}
 		}

@@ -61,6 +61,7 @@ public class PlatformTutorial : MonoBehaviour {
         // The dim layer's collider is on only while a lesson is shown, so it blocks taps on the
         // game beneath.
         black.collider.enabled = false;
+        OK.collider.enabled = false;
 
         Activate(arrowTutorial, false);
         Activate(jumpTutorial, false);
@@ -145,6 +146,8 @@ public class PlatformTutorial : MonoBehaviour {
             bubble.SetActive(true);
         } else {
             bubble.SetActive(false);
+            // OK takes a tap only while it is shown, so a lesson closes once.
+            OK.collider.enabled = false;
 
             TweenPosition.Begin(dayi, 0.5f, dayiHidden).method = NTweener.Method.EaseInOut;
             TweenColor.Begin(black, 0.5f, blackHidden).method = NTweener.Method.EaseInOut;
@@ -250,6 +253,7 @@ public class PlatformTutorial : MonoBehaviour {
             yield return new WaitForSeconds(0.5f);
             // activate OK
             TweenColor.Begin(OK, 0.5f, blackVisible).method = NTweener.Method.EaseInOut;
+            OK.collider.enabled = true;
         }
             
     }

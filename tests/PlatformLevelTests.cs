@@ -287,6 +287,7 @@ public class PlatformLevelTests
 		Assert.True(controller.enabled);
 
 		Assert.Null(GameObject.Find("coffee-button"));
+		float barZ = hero.mantarBar.transform.localPosition.z;
 		hero.gameObject.SendMessage("OnTriggerEnter", GameObject.Find("tut_3").collider);
 		Host.Run(1.1f);
 		Assert.True(tut.barTutorial[0].active);
@@ -295,8 +296,10 @@ public class PlatformLevelTests
 		Assert.NotNull(GameObject.Find("coffee-button"));
 		Assert.Equal(0.015f, hero.drainAmount);
 		Tap("OK");
+		Tap("OK"); // the lesson closes once
 		Host.Run(0.6f);
 		Assert.False(tut.barTutorial[0].active);
+		Assert.Equal(barZ, hero.mantarBar.transform.localPosition.z);
 
 		foreach (Collider c in coins) hero.gameObject.SendMessage("OnTriggerEnter", c);
 		Host.Run(5);
@@ -340,6 +343,16 @@ public class PlatformLevelTests
 			Assert.Equal(7.75f, hero.z);
 			Assert.NotNull(GameObject.Find("shop-button"));
 			Host.Run(1.5f);
+			// Below a fifth of the meter the camera shakes, a vignette flash every 1.5 s, once over however the meter dips.
+			UIWidget vignette = GameObject.Find("vignette").GetComponent<UIWidget>();
+			int flashes = 0;
+			foreach (float z in new[] { 3f, 5f, 3f })
+			{
+				hero.z = z;
+				for (int i = 0; i < 10; i++) { float a = vignette.color.a; Host.Frame(); if (a < 0.05f && vignette.color.a > 0.05f) flashes++; }
+			}
+			for (int i = 0; i < 150; i++) { float a = vignette.color.a; Host.Frame(); if (a < 0.05f && vignette.color.a > 0.05f) flashes++; }
+			Assert.Equal(4, flashes);
 			for (int i = 0; i < 2; i++) hero.gameObject.SendMessage("OnTriggerEnter", GameObject.Find("forest(Clone)/coin").collider);
 			Host.Run(60, 0.1f);
 			Assert.True(hero.isDead);
@@ -458,6 +471,11 @@ public class PlatformLevelTests
 		hero.gameObject.SendMessage("OnTriggerEnter", GameObject.Find("cEasy(Clone)/coin").collider);
 		Host.Run(0.6f);
 		Assert.Equal(1, gm.activeMissionsDone[0]);
+
+		// A long run: past 500 pickups each still counts.
+		hero.fullMantarCount = 2000;
+		for (int i = 0; i < 501; i++) hero.gameObject.SendMessage("OnTriggerEnter", Coin(null, 0).collider);
+		Assert.Equal(6 + 1002, gm.TotalMushrooms);
 	}
 
 	[Fact]
