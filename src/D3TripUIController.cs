@@ -160,6 +160,8 @@ public class D3TripUIController : UIController {
         // been created.
         if (WebSettings.admobBannerStatus == 1) {
             AdMob.destroyBanner();
+            AdMob.receivedAdEvent -= receivedAdEvent;
+            AdMob.failedToReceiveAdEvent -= failedToReceiveAdEvent;
         }
         
     }

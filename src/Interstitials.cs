@@ -28,6 +28,12 @@ public class Interstitials : MonoBehaviour {
 		AdMob.interstitialFailedToReceiveAdEvent += admobDidNotReceived;
 	}
 	
+	void OnDisable(){
+		Chartboost.didCacheInterstitialEvent -= chartBoostReceived;
+		AdMob.interstitialReceivedAdEvent -= admobReceived;
+		AdMob.interstitialFailedToReceiveAdEvent -= admobDidNotReceived;
+	}
+	
 	void Start(){
 		Debug.Log("InterstitialsStart");
 		
@@ -90,6 +96,7 @@ public class Interstitials : MonoBehaviour {
 		}
 		
 		bool tryAgain=false;
+		bool shown=false;
 		
 		// The secondary network is tried only when the primary had no ad ready.
 		if(primary.Equals("chartboost")){
@@ -98,6 +105,7 @@ public class Interstitials : MonoBehaviour {
 			if(chartboostCached){
 				Chartboost.showInterstitial("gameover");
 				chartboostCached=false;
+				shown=true;
 			}else{
 				tryAgain=true;
 			}
@@ -108,6 +116,7 @@ public class Interstitials : MonoBehaviour {
 			if(admobCached&&AdMob.isInterstitalReady()){
 				AdMob.displayInterstital();
 				admobCached = false;
+				shown=true;
 			}else{
 				tryAgain=true;
 			}
@@ -119,6 +128,7 @@ public class Interstitials : MonoBehaviour {
 				if(chartboostCached){
 					Chartboost.showInterstitial("gameover");
 					chartboostCached=false;
+					shown=true;
 				}
 			}
 
@@ -127,11 +137,13 @@ public class Interstitials : MonoBehaviour {
 				if(admobCached&&AdMob.isInterstitalReady()){
 					AdMob.displayInterstital();
 					admobCached = false;
+					shown=true;
 				}
 			}
 		}
-		// Counted after the cap check passes.
-		PlayerPrefs.SetInt(DateTime.UtcNow.ToShortDateString(),PlayerPrefs.GetInt(DateTime.UtcNow.ToShortDateString(),0)+1);
+		// Counted only when an ad was shown.
+		if(shown)
+			PlayerPrefs.SetInt(DateTime.UtcNow.ToShortDateString(),PlayerPrefs.GetInt(DateTime.UtcNow.ToShortDateString(),0)+1);
 		// Invoke finds the method by name, so renaming cacheAdInstance silently stops re-caching.
 		// The 3 second delay comes after the ad is shown.
 		instance.Invoke("cacheAdInstance",3);

@@ -117,7 +117,7 @@ public class NetworkPopup_Controller : MonoBehaviour {
 
 	void saveIconTexture(Texture2D texture) {
 		byte[] bytes = texture.EncodeToPNG();
-		var file = File.Open(Application.persistentDataPath+"/networkIcon.png", FileMode.OpenOrCreate);
+		var file = File.Open(Application.persistentDataPath+"/networkIcon.png", FileMode.Create);
 		var binary = new BinaryWriter(file);
 		binary.Write(bytes);
 		file.Close();
@@ -261,10 +261,13 @@ public class NetworkPopup_Controller : MonoBehaviour {
 					ad.Add("click", click);
 					ad.Add("link", link);
 					adsList.Add(ad);
-					StartCoroutine(downloadImage(i, true, (string)big_image));
-					StartCoroutine(downloadImage(i, false, (string)image));
+					StartCoroutine(downloadImage(adsList.Count-1, true, (string)big_image));
+					StartCoroutine(downloadImage(adsList.Count-1, false, (string)image));
 					waitingDownloads+=2;
 				}
+			}
+			if (adsList.Count == 0) {
+				isOpen = false;
 			}
 		} catch (Exception e) {
 			isOpen = false;

@@ -135,13 +135,15 @@ public class PlatformUIController : UIController
 	
 	
 	/// <summary>
-	/// The banner is destroyed whenever this UI is disabled, including on scene change, so no
-	/// banner outlives the level.
+	/// The banner is destroyed, and its events left, whenever this UI is disabled, including on
+	/// scene change, so no banner outlives the level.
 	/// </summary>
 	void OnDisable()
 	{
 		if (WebSettings.admobBannerStatus == 1){
 			AdMob.destroyBanner();
+			AdMob.receivedAdEvent -= receivedAdEvent;
+			AdMob.failedToReceiveAdEvent -= failedToReceiveAdEvent;
 		}
 	}
 

@@ -155,6 +155,9 @@ public class OnlineTests : IDisposable
 		Assert.Equal("displayInterstital()", AdMob.Calls.Last());
 		Assert.Single(Chartboost.Calls, "showInterstitial(gameover)");
 		Assert.Equal(2, PlayerPrefs.GetInt(Today));
+		// Neither has an ad again yet: nothing is shown, nothing counted.
+		Interstitials.showAd();
+		Assert.Equal(2, PlayerPrefs.GetInt(Today));
 	}
 
 	[Fact]
@@ -210,7 +213,7 @@ public class OnlineTests : IDisposable
 		Host.Load(2);
 		Assert.Equal(new[] { "init(YOUR_ADMOB_PUBLISHER_ID, YOUR_ADMOB_PUBLISHER_ID)", "createBanner(YOUR_IOS_BANNER_UNIT_ID, YOUR_ANDROID_BANNER_UNIT_ID, SMART_BANNER, BOTTOM_CENTER)" }, AdMob.Calls);
 		foreach (string n in new[] { "PanelTL", "PanelTR", "PanelTop" }) Assert.Equal(new Vector3(0, 250, 0), GameObject.Find(n).transform.localPosition);
-		// A retry: the old HUD's handler, still subscribed, does not move the new level's panels again.
+		// A retry: only the new HUD moves the new level's panels.
 		Host.Load(2);
 		Assert.Equal(new Vector3(0, 250, 0), GameObject.Find("PanelTL").transform.localPosition);
 		Assert.Equal("destroyBanner()", AdMob.Calls[AdMob.Calls.Count - 3]);
@@ -344,6 +347,20 @@ public class OnlineTests : IDisposable
 		// While the popup is open the menu's camera takes no tap.
 		TapOn(icon.gameObject, ngui.camera);
 		Assert.False(icon.spinner.active);
+	}
+
+	[Fact]
+	public void Popup_ACampaignMissingAField_IsSkipped_AndTheNextTakesTheFirstSlot()
+	{
+		Host.Reset();
+		string ad = "{\"image\":\"http://ads.example/icon.png\",\"big_image\":\"http://ads.example/big.png\",\"click\":\"http://ads.example/c\",\"link\":\"market://x\"}";
+		Host.Serve(AdGate.HostName, url => url.Contains("ad_gate") ? Encoding.UTF8.GetBytes("{\"status\":true,\"camp_seq\":0,\"data\":[{\"image\":\"x\"}," + ad + "]}")
+			: new byte[] { 1, 2, 3 });
+		PopupScene("net.example.game");
+		Host.Run(0.5f);
+		Assert.True(popup.popupContainer.gameObject.active);
+		Assert.NotNull(popup.icons[0].renderer.material.mainTexture);
+		Assert.False(popup.icons[1].active);
 	}
 
 	[Fact]
