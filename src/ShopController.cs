@@ -534,6 +534,11 @@ public class ShopController : MonoBehaviour {
 		// because split[2] picks buy, owned or equipped.
 		string[] split = name.Split('-');
 		
+		// A tool's owned sprite is no button: a tool is bought once.
+		if(name.EndsWith("-item-owned")) {
+			return;
+		}
+		
 		if(split[0] == "aura") {
 						
 			if(CheckMushrooms(auraToolCost)) {

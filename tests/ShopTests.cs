@@ -353,6 +353,8 @@ public class ShopTests
 		Assert.True(Shown("aura-item-owned"));
 		Assert.False(Shown("aura-item-buy"));
 		Assert.Equal("350", Bank);
+		Tap("aura-item-owned");
+		Assert.False(Shown("confirm-panel"));
 	}
 
 	[Fact]
