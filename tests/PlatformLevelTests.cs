@@ -346,12 +346,12 @@ public class PlatformLevelTests
 			// Below a fifth of the meter the camera shakes, a vignette flash every 1.5 s, once over however the meter dips.
 			UIWidget vignette = GameObject.Find("vignette").GetComponent<UIWidget>();
 			int flashes = 0;
-			foreach (float z in new[] { 3f, 5f, 3f })
+			// The meter at 3, 5, then 3 again, for 10, 10 and 160 frames.
+			foreach (int[] step in new[] { new[] { 3, 10 }, new[] { 5, 10 }, new[] { 3, 160 } })
 			{
-				hero.z = z;
-				for (int i = 0; i < 10; i++) { float a = vignette.color.a; Host.Frame(); if (a < 0.05f && vignette.color.a > 0.05f) flashes++; }
+				hero.z = step[0];
+				for (int i = 0; i < step[1]; i++) { float a = vignette.color.a; Host.Frame(); if (a < 0.05f && vignette.color.a > 0.05f) flashes++; }
 			}
-			for (int i = 0; i < 150; i++) { float a = vignette.color.a; Host.Frame(); if (a < 0.05f && vignette.color.a > 0.05f) flashes++; }
 			Assert.Equal(4, flashes);
 			for (int i = 0; i < 2; i++) hero.gameObject.SendMessage("OnTriggerEnter", GameObject.Find("forest(Clone)/coin").collider);
 			Host.Run(60, 0.1f);
