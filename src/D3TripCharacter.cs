@@ -262,7 +262,7 @@ public class D3TripCharacter : MonoBehaviour
             isDead = true;
             Vector3 dieDirection = transform.position - o.transform.position;
             dieSound.audio.Play();
-            NTweener firstAction = o.GetComponent<NTweener>();
+            UITweener firstAction = o.GetComponent<UITweener>();
             firstAction.enabled = false;
 
             // The runner is frozen before the flash so that Update and FixedUpdate stop steering

@@ -20,8 +20,8 @@ public class D3TripKabak : MonoBehaviour
         if (isMoving)
         {
             TweenPosition tp1 = TweenPosition.Begin(gameObject, speed, transform.localPosition + Vector3.up * distance);
-            tp1.method = NTweener.Method.EaseInOut;
-            tp1.style = NTweener.Style.PingPong;
+            tp1.method = UITweener.Method.EaseInOut;
+            tp1.style = UITweener.Style.PingPong;
         }
         Vector3 r1 = transform.rotation.eulerAngles;
         Vector3 r2 = r1;
@@ -39,8 +39,8 @@ public class D3TripKabak : MonoBehaviour
         transform.rotation = Quaternion.Euler(r1);
 
         TweenRotation tr1 = TweenRotation.Begin(gameObject, speed / 3, Quaternion.Euler(r2));
-        tr1.method = NTweener.Method.EaseInOut;
-        tr1.style = NTweener.Style.PingPong;
+        tr1.method = UITweener.Method.EaseInOut;
+        tr1.style = UITweener.Style.PingPong;
 
         StartCoroutine(Blink());
     }

@@ -110,10 +110,10 @@ public class D3TripTutorial : MonoBehaviour {
         if (active)
         {
             TweenColor tc = TweenColor.Begin(black, .5f, blackVisible);
-            tc.method = NTweener.Method.EaseInOut;
+            tc.method = UITweener.Method.EaseInOut;
 
             TweenPosition tp = TweenPosition.Begin(dayi, .5f, dayiVisible);
-            tp.method = NTweener.Method.EaseInOut;
+            tp.method = UITweener.Method.EaseInOut;
 
             yield return new WaitForSeconds(0.00005f);
 
@@ -128,13 +128,13 @@ public class D3TripTutorial : MonoBehaviour {
             // OK takes a tap only while it is shown, so a step closes once.
             OK.collider.enabled = false;
             TweenPosition tp = TweenPosition.Begin(dayi, .5f, dayiHidden);
-            tp.method = NTweener.Method.EaseInOut;
+            tp.method = UITweener.Method.EaseInOut;
 
             TweenColor tc = TweenColor.Begin(black, .5f, blackHidden);
-            tc.method = NTweener.Method.EaseInOut;
+            tc.method = UITweener.Method.EaseInOut;
 
             TweenColor tc2 = TweenColor.Begin(OK, .5f, blackHidden);
-            tc2.method = NTweener.Method.EaseInOut;
+            tc2.method = UITweener.Method.EaseInOut;
         }
         switch (index)
         {
@@ -168,7 +168,7 @@ public class D3TripTutorial : MonoBehaviour {
         {
             yield return new WaitForSeconds(.00005f);
             TweenColor tc2 = TweenColor.Begin(OK, .5f, blackVisible);
-            tc2.method = NTweener.Method.EaseInOut;
+            tc2.method = UITweener.Method.EaseInOut;
             OK.collider.enabled = true;
         }
 

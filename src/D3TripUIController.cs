@@ -235,7 +235,7 @@ public class D3TripUIController : UIController {
         
         tempPlaying = true;
         tempMissionText.text = gm.GetMissionText(index);
-        TweenPosition.Begin(tempMission, 0.3f, tempVisible).method = NTweener.Method.EaseInOut;
+        TweenPosition.Begin(tempMission, 0.3f, tempVisible).method = UITweener.Method.EaseInOut;
         tempMission.audio.Play();
 
         // The particles start after the 0.3 s slide-in has ended.
@@ -246,7 +246,7 @@ public class D3TripUIController : UIController {
 
         yield return new WaitForSeconds(2f);
 
-        TweenPosition.Begin(tempMission, 0.3f, tempHidden).method = NTweener.Method.EaseInOut;
+        TweenPosition.Begin(tempMission, 0.3f, tempHidden).method = UITweener.Method.EaseInOut;
 
         yield return new WaitForSeconds(0.5f);
 
@@ -378,9 +378,9 @@ public class D3TripUIController : UIController {
 
         yield return new WaitForSeconds(1f);
 
-        TweenPosition.Begin(missions, 0.3f, Vector3.zero).method = NTweener.Method.EaseOut;
-        TweenPosition.Begin(levelInfo, 0.3f, Vector3.zero).method = NTweener.Method.EaseOut;
-        TweenPosition.Begin(levelBar, 0.3f, Vector3.zero).method = NTweener.Method.EaseOut;
+        TweenPosition.Begin(missions, 0.3f, Vector3.zero).method = UITweener.Method.EaseOut;
+        TweenPosition.Begin(levelInfo, 0.3f, Vector3.zero).method = UITweener.Method.EaseOut;
+        TweenPosition.Begin(levelBar, 0.3f, Vector3.zero).method = UITweener.Method.EaseOut;
 
         yield return new WaitForSeconds(1f);
 
@@ -389,7 +389,7 @@ public class D3TripUIController : UIController {
             gm.MetersRecord = character.meters;
             metersRecord.transform.localScale = new Vector3(2f,2f,2f);
             metersRecord.SetActive(true);
-            TweenScale.Begin(metersRecord, 0.3f, Vector3.one).method = NTweener.Method.EaseOut;
+            TweenScale.Begin(metersRecord, 0.3f, Vector3.one).method = UITweener.Method.EaseOut;
             recordSound.audio.Play();
             yield return new WaitForSeconds(0.8f);
         }
@@ -398,7 +398,7 @@ public class D3TripUIController : UIController {
             gm.MushroomRecord = collectedMantar;
             collectedRecord.transform.localScale = new Vector3(2f,2f,2f);
             collectedRecord.SetActive(true);
-            TweenScale.Begin(collectedRecord, 0.3f, Vector3.one).method = NTweener.Method.EaseOut;
+            TweenScale.Begin(collectedRecord, 0.3f, Vector3.one).method = UITweener.Method.EaseOut;
             recordSound.audio.Play();
             yield return new WaitForSeconds(0.8f);
         }
@@ -480,7 +480,7 @@ public class D3TripUIController : UIController {
                     // Updated only after the green tween, so the new number appears together with
                     // the level-up panel.
                     levelBar.transform.Find("level-count").GetComponent<UILabel>().text = "" + (gm.Level/3 + 1);
-                    TweenPosition.Begin(levelUp, 0.3f, Vector3.zero).method = NTweener.Method.EaseOut;
+                    TweenPosition.Begin(levelUp, 0.3f, Vector3.zero).method = UITweener.Method.EaseOut;
                     
 
                     yield return new WaitForSeconds(0.5f);
@@ -503,7 +503,7 @@ public class D3TripUIController : UIController {
             if (gm.activeMissionsDone[i] == 1) {   
          
                 ActiveMission newOne = gm.GetNewForCompleted(i);
-                TweenScale.Begin(missions.transform.Find("mission-"+(i+1)+"-holder").gameObject, 0.3f, new Vector3(1,0,1)).method = NTweener.Method.EaseInOut;
+                TweenScale.Begin(missions.transform.Find("mission-"+(i+1)+"-holder").gameObject, 0.3f, new Vector3(1,0,1)).method = UITweener.Method.EaseInOut;
 
                 yield return new WaitForSeconds(0.3f);
 
@@ -522,7 +522,7 @@ public class D3TripUIController : UIController {
                     missions.transform.Find("mission-"+(i+1)+"-holder/tmp-count").GetComponent<UILabel>().enabled = false;
                 }
 
-                TweenScale.Begin(missions.transform.Find("mission-"+(i+1)+"-holder").gameObject, 0.3f, new Vector3(1,1,1)).method = NTweener.Method.EaseInOut;
+                TweenScale.Begin(missions.transform.Find("mission-"+(i+1)+"-holder").gameObject, 0.3f, new Vector3(1,1,1)).method = UITweener.Method.EaseInOut;
 
                 yield return new WaitForSeconds(0.3f);
             }
@@ -531,7 +531,7 @@ public class D3TripUIController : UIController {
         yield return new WaitForSeconds(0.5f);
 
 
-        TweenPosition.Begin(nextDay, 0.5f, Vector3.zero).method = NTweener.Method.EaseOut;
+        TweenPosition.Begin(nextDay, 0.5f, Vector3.zero).method = UITweener.Method.EaseOut;
 
 
 
@@ -542,11 +542,11 @@ public class D3TripUIController : UIController {
     /// tweens can finish.
     /// </summary>
     public void HideLevelEnd() {
-        TweenPosition.Begin(missions, 0.5f, new Vector3(0,-500,0)).method = NTweener.Method.EaseOut;
-        TweenPosition.Begin(levelInfo, 0.5f, new Vector3(0,200,0)).method = NTweener.Method.EaseOut;
-        TweenPosition.Begin(levelBar, 0.5f, new Vector3(0,500,0)).method = NTweener.Method.EaseOut;
-        TweenPosition.Begin(levelUp, 0.5f, new Vector3(0,-500,0)).method = NTweener.Method.EaseOut;
-        TweenPosition.Begin(nextDay, 0.5f, new Vector3(0,500,0)).method = NTweener.Method.EaseOut;
+        TweenPosition.Begin(missions, 0.5f, new Vector3(0,-500,0)).method = UITweener.Method.EaseOut;
+        TweenPosition.Begin(levelInfo, 0.5f, new Vector3(0,200,0)).method = UITweener.Method.EaseOut;
+        TweenPosition.Begin(levelBar, 0.5f, new Vector3(0,500,0)).method = UITweener.Method.EaseOut;
+        TweenPosition.Begin(levelUp, 0.5f, new Vector3(0,-500,0)).method = UITweener.Method.EaseOut;
+        TweenPosition.Begin(nextDay, 0.5f, new Vector3(0,500,0)).method = UITweener.Method.EaseOut;
     }
 
     private void TogglePauseMenu()
@@ -561,7 +561,7 @@ public class D3TripUIController : UIController {
             // A timeScale of 0 freezes gameplay. The opening tween still has to play for the menu
             // to appear.
             Time.timeScale = 0;
-            TweenPosition.Begin(missions, 0.3f, Vector3.zero).method = NTweener.Method.EaseOut;
+            TweenPosition.Begin(missions, 0.3f, Vector3.zero).method = UITweener.Method.EaseOut;
             homeButton.SetActive(true);
             dayText.gameObject.SetActive(true);
 
@@ -574,7 +574,7 @@ public class D3TripUIController : UIController {
             
             pauseIcon.spriteName = "pause-icon";
             Time.timeScale = 1;
-            TweenPosition.Begin(missions, 0.3f, Vector3.up * -500).method = NTweener.Method.EaseIn;
+            TweenPosition.Begin(missions, 0.3f, Vector3.up * -500).method = UITweener.Method.EaseIn;
             homeButton.SetActive(false);
             dayText.gameObject.SetActive(false);
 

@@ -346,12 +346,12 @@ public class MainMenuController : MonoBehaviour
         if(show)
         {
             black.SetActive(true);
-            TweenScale.Begin(panelLang, 0.3f, Vector3.one).method = NTweener.Method.EaseInOut;
+            TweenScale.Begin(panelLang, 0.3f, Vector3.one).method = UITweener.Method.EaseInOut;
             yield return new WaitForSeconds(0.3f);
         }
         else
         {
-            TweenScale.Begin(panelLang, 0.3f, Vector3.zero).method = NTweener.Method.EaseInOut;
+            TweenScale.Begin(panelLang, 0.3f, Vector3.zero).method = UITweener.Method.EaseInOut;
             yield return new WaitForSeconds(0.3f);
             black.SetActive(false);
         }
@@ -362,12 +362,12 @@ public class MainMenuController : MonoBehaviour
         if(show)
         {
             black.SetActive(true);
-            TweenScale.Begin(panelRate, 0.3f, Vector3.one).method = NTweener.Method.EaseInOut;
+            TweenScale.Begin(panelRate, 0.3f, Vector3.one).method = UITweener.Method.EaseInOut;
             yield return new WaitForSeconds(0.3f);
         }
         else
         {
-            TweenScale.Begin(panelRate, 0.3f, Vector3.zero).method = NTweener.Method.EaseInOut;
+            TweenScale.Begin(panelRate, 0.3f, Vector3.zero).method = UITweener.Method.EaseInOut;
             yield return new WaitForSeconds(0.3f);
             black.SetActive(false);
         }
@@ -396,13 +396,13 @@ public class MainMenuController : MonoBehaviour
     {
         black.SetActive(true);
 
-        TweenScale.Begin(panelStats, 0.3f, Vector3.one).method = NTweener.Method.EaseInOut;
+        TweenScale.Begin(panelStats, 0.3f, Vector3.one).method = UITweener.Method.EaseInOut;
         yield return new WaitForSeconds(0.3f);
     }
 
     private IEnumerator HideStatistics()
     {
-        TweenScale.Begin(panelStats, 0.3f, Vector3.zero).method = NTweener.Method.EaseInOut;
+        TweenScale.Begin(panelStats, 0.3f, Vector3.zero).method = UITweener.Method.EaseInOut;
         yield return new WaitForSeconds(0.3f);
         black.SetActive(false);
     }
@@ -411,12 +411,12 @@ public class MainMenuController : MonoBehaviour
     {
         // The credits image slides to the centre in 0.5 seconds; HideCredits moves it to y 1500 to
         // take it off screen.
-        TweenPosition.Begin(GameObject.Find("credits-image"), 0.5f, new Vector3(0, 0, -5)).method = NTweener.Method.EaseInOut;
+        TweenPosition.Begin(GameObject.Find("credits-image"), 0.5f, new Vector3(0, 0, -5)).method = UITweener.Method.EaseInOut;
     }
 
     private void HideCredits()
     {
-        TweenPosition.Begin(GameObject.Find("credits-image"), 0.5f, new Vector3(0, 1500, -5)).method = NTweener.Method.EaseInOut;
+        TweenPosition.Begin(GameObject.Find("credits-image"), 0.5f, new Vector3(0, 1500, -5)).method = UITweener.Method.EaseInOut;
     }
 
     /// <summary>
@@ -448,12 +448,12 @@ public class MainMenuController : MonoBehaviour
     {
         if (isPanelVisible)
         {
-            TweenPosition.Begin(missions, 0.3f, missionHidden).method = NTweener.Method.EaseInOut;
+            TweenPosition.Begin(missions, 0.3f, missionHidden).method = UITweener.Method.EaseInOut;
             isPanelVisible = false;
         }
         else
         {
-            TweenPosition.Begin(missions, 0.3f, missionVisible).method = NTweener.Method.EaseInOut;
+            TweenPosition.Begin(missions, 0.3f, missionVisible).method = UITweener.Method.EaseInOut;
             isPanelVisible = true;
         }
     }

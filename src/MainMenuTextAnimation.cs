@@ -17,8 +17,8 @@ public class MainMenuTextAnimation : MonoBehaviour
         Vector3 destionationScale = originalScale * factor;
 
         TweenScale ts = TweenScale.Begin(gameObject, 1, destionationScale);
-        ts.method = NTweener.Method.EaseIn;
-        ts.style = NTweener.Style.PingPong;
+        ts.method = UITweener.Method.EaseIn;
+        ts.style = UITweener.Style.PingPong;
 	}
 	
 	// Update is called once per frame

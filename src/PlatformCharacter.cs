@@ -482,7 +482,7 @@ public class PlatformCharacter : MonoBehaviour {
 	{
 		gift.transform.parent=GameObject.Find("Main Camera").transform;
 		
-		TweenPosition.Begin(gift, 1.5f, new Vector3(0, 0, 2)).method = NTweener.Method.EaseInOut;
+		TweenPosition.Begin(gift, 1.5f, new Vector3(0, 0, 2)).method = UITweener.Method.EaseInOut;
 		gm.KeyGained();
 		uiController.EnableKeyButton();
 		yield return new WaitForSeconds(1.5f);
@@ -755,7 +755,7 @@ public class PlatformCharacter : MonoBehaviour {
 			
 			// Coin is parented to the camera first, so this target is in camera space, flying it
 			// toward the meter corner.
-			TweenPosition.Begin(coin,.5f,new Vector3(-7.5f,4,coin.transform.localPosition.z)).method = NTweener.Method.EaseOut;
+			TweenPosition.Begin(coin,.5f,new Vector3(-7.5f,4,coin.transform.localPosition.z)).method = UITweener.Method.EaseOut;
 			coin.audio.Play();
 			yield return new WaitForSeconds(.5f);
 			Destroy(coin);

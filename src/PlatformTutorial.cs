@@ -137,8 +137,8 @@ public class PlatformTutorial : MonoBehaviour {
 
             controller.enabled = !active;
 
-            TweenColor.Begin(black, 0.5f, blackVisible).method = NTweener.Method.EaseInOut;
-            TweenPosition.Begin(dayi, 0.5f, dayiVisible).method = NTweener.Method.EaseInOut;
+            TweenColor.Begin(black, 0.5f, blackVisible).method = UITweener.Method.EaseInOut;
+            TweenPosition.Begin(dayi, 0.5f, dayiVisible).method = UITweener.Method.EaseInOut;
 
             yield return new WaitForSeconds(0.5f);
             // Enabled only after the fade, so taps during the half second still reach the game.
@@ -149,9 +149,9 @@ public class PlatformTutorial : MonoBehaviour {
             // OK takes a tap only while it is shown, so a lesson closes once.
             OK.collider.enabled = false;
 
-            TweenPosition.Begin(dayi, 0.5f, dayiHidden).method = NTweener.Method.EaseInOut;
-            TweenColor.Begin(black, 0.5f, blackHidden).method = NTweener.Method.EaseInOut;
-            TweenColor.Begin(OK, 0.5f, blackHidden).method = NTweener.Method.EaseInOut;
+            TweenPosition.Begin(dayi, 0.5f, dayiHidden).method = UITweener.Method.EaseInOut;
+            TweenColor.Begin(black, 0.5f, blackHidden).method = UITweener.Method.EaseInOut;
+            TweenColor.Begin(OK, 0.5f, blackHidden).method = UITweener.Method.EaseInOut;
         }
 
         switch (index) {
@@ -252,7 +252,7 @@ public class PlatformTutorial : MonoBehaviour {
         } else {
             yield return new WaitForSeconds(0.5f);
             // activate OK
-            TweenColor.Begin(OK, 0.5f, blackVisible).method = NTweener.Method.EaseInOut;
+            TweenColor.Begin(OK, 0.5f, blackVisible).method = UITweener.Method.EaseInOut;
             OK.collider.enabled = true;
         }
             

@@ -317,7 +317,7 @@ public class PlatformUIController : UIController
 		tempMissionText.text = gm.GetMissionText (index);
 		
 		// The slide takes 0.3 s, and the particles start at 0.4 s, once the panel is in place.
-		TweenPosition.Begin (tempMission, 0.3f, tempVisible).method = NTweener.Method.EaseInOut;
+		TweenPosition.Begin (tempMission, 0.3f, tempVisible).method = UITweener.Method.EaseInOut;
 		tempMission.audio.Play ();
 		
 		yield return new WaitForSeconds(0.4f);
@@ -325,7 +325,7 @@ public class PlatformUIController : UIController
 		
 		yield return new WaitForSeconds(2);
 		
-		TweenPosition.Begin (tempMission, 0.3f, tempHidden).method = NTweener.Method.EaseInOut;
+		TweenPosition.Begin (tempMission, 0.3f, tempHidden).method = UITweener.Method.EaseInOut;
 		yield return new WaitForSeconds(0.5f);
 		
 		if(!isTut){
@@ -359,9 +359,9 @@ public class PlatformUIController : UIController
 	{
 		// gameplay starts, showing day & dayAnimation
 		yield return new WaitForSeconds(0.5f);
-		TweenPosition.Begin(dayAnimation.gameObject, 0.5f, centerPosition).method = NTweener.Method.EaseInOut;
+		TweenPosition.Begin(dayAnimation.gameObject, 0.5f, centerPosition).method = UITweener.Method.EaseInOut;
 		yield return new WaitForSeconds(2);
-		TweenPosition.Begin(dayAnimation.gameObject, 0.5f, bottomPosition).method = NTweener.Method.EaseInOut;
+		TweenPosition.Begin(dayAnimation.gameObject, 0.5f, bottomPosition).method = UITweener.Method.EaseInOut;
 	}
 
 	private void Update () 
@@ -437,12 +437,12 @@ public class PlatformUIController : UIController
 	
 	private void HidePopUp()
 	{
-		TweenPosition.Begin(popup, 0.3f, popupHidden).method = NTweener.Method.EaseOut;
+		TweenPosition.Begin(popup, 0.3f, popupHidden).method = UITweener.Method.EaseOut;
 	}
 	
 	private void ShowPopUp()
 	{
-		TweenPosition.Begin(popup, 0.3f, popupVisible).method = NTweener.Method.EaseOut;
+		TweenPosition.Begin(popup, 0.3f, popupVisible).method = UITweener.Method.EaseOut;
 	}
 	
 	//Power ups
@@ -532,7 +532,7 @@ public class PlatformUIController : UIController
 			ToggleController(false);
 			// A timeScale of 0 freezes physics and scaled waits until the game resumes.
 			Time.timeScale = 0;
-			TweenPosition.Begin (missions, 0.3f, missionVisible).method = NTweener.Method.EaseOut;
+			TweenPosition.Begin (missions, 0.3f, missionVisible).method = UITweener.Method.EaseOut;
 			homeButton.SetActive(true);
 			
 		}
@@ -544,7 +544,7 @@ public class PlatformUIController : UIController
 			shroomIcon.SetActive(false);
 			ToggleController(true);
 			Time.timeScale = 1;
-			TweenPosition.Begin (missions, 0.3f, missionHidden).method = NTweener.Method.EaseOut;
+			TweenPosition.Begin (missions, 0.3f, missionHidden).method = UITweener.Method.EaseOut;
 			homeButton.SetActive(false);
 		}
 		
@@ -740,7 +740,7 @@ public class PlatformUIController : UIController
 		yield return new WaitForSeconds(0.3f);
 		// The interstitial is requested before the lose panel slides in over the screen.
 		Interstitials.showAd ();
-		TweenPosition.Begin(losePanel, 0.5f, Vector3.zero).method = NTweener.Method.EaseOut;
+		TweenPosition.Begin(losePanel, 0.5f, Vector3.zero).method = UITweener.Method.EaseOut;
 
 		yield return new WaitForSeconds(0.5f);
 		homeButton.SetActive(true);

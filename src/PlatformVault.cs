@@ -131,7 +131,7 @@ public class PlatformVault : MonoBehaviour {
 		// Parenting the gift to the camera makes the tween target a point 4 units in front of the
 		// view.
 		gift.transform.parent = GameObject.Find ("Main Camera").transform;
-		TweenPosition.Begin (gift, 1.5f, new Vector3 (0f, 0f, 4f)).method = NTweener.Method.EaseInOut;
+		TweenPosition.Begin (gift, 1.5f, new Vector3 (0f, 0f, 4f)).method = UITweener.Method.EaseInOut;
 		yield return new WaitForSeconds (2.5f);
 		gift.SetActive (false);
 	}

@@ -421,7 +421,7 @@ public class ShopController : MonoBehaviour {
 	IEnumerator PrepareShop () {
 				
 		// The arrows and costumes tab appear only after the 0.3 second slide finishes.
-		TweenPosition.Begin(shopPanel, 0.3f, Vector3.zero).method = NTweener.Method.EaseInOut;
+		TweenPosition.Begin(shopPanel, 0.3f, Vector3.zero).method = UITweener.Method.EaseInOut;
 		yield return new WaitForSeconds(0.3f);
 		
 		arrow_up.SetActive(true);

@@ -258,7 +258,7 @@ public class ShopControllerNew : MonoBehaviour {
 			{
 				Vector3 tmphiddenPosition = hiddenPosition;
 				tmphiddenPosition.x = activeList.transform.localPosition.x;
-				TweenPosition.Begin(activeList, 0.3f, tmphiddenPosition).method = NTweener.Method.EaseInOut;
+				TweenPosition.Begin(activeList, 0.3f, tmphiddenPosition).method = UITweener.Method.EaseInOut;
 				yield return new WaitForSeconds(0.3f);
 			}
 
@@ -302,7 +302,7 @@ public class ShopControllerNew : MonoBehaviour {
 			SetActiveItem(0);
 
 			activeList.transform.localPosition = hiddenPosition * -1f;
-			TweenPosition.Begin(activeList, 0.3f, Vector3.zero).method = NTweener.Method.EaseInOut;
+			TweenPosition.Begin(activeList, 0.3f, Vector3.zero).method = UITweener.Method.EaseInOut;
 			yield return new WaitForSeconds(0.3f);
 
 			activeButton.spriteName = "active";
@@ -727,7 +727,7 @@ public class ShopControllerNew : MonoBehaviour {
 
 			Vector3 nextPosition = activeList.transform.localPosition;
 			nextPosition.x = -1f * itemSwipeX * (activelistIndex - 1);
-			TweenPosition.Begin(activeList, 0.3f, nextPosition).method = NTweener.Method.EaseInOut;
+			TweenPosition.Begin(activeList, 0.3f, nextPosition).method = UITweener.Method.EaseInOut;
 		}
 		else
 		{
@@ -738,7 +738,7 @@ public class ShopControllerNew : MonoBehaviour {
 
 			Vector3 nextPosition = activeList.transform.localPosition;
 			nextPosition.x = -1f * itemSwipeX * (activelistIndex - 1);
-			TweenPosition.Begin(activeList, 0.3f, nextPosition).method = NTweener.Method.EaseInOut;
+			TweenPosition.Begin(activeList, 0.3f, nextPosition).method = UITweener.Method.EaseInOut;
 		}
 
 		yield return new WaitForSeconds(0.3f);

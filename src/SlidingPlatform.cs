@@ -21,7 +21,7 @@ public class SlidingPlatform : MonoBehaviour {
 		// The speed value is the tween's duration in seconds for each leg, so larger values move
 		// slower.
 		TweenPosition tween = TweenPosition.Begin(gameObject, speed, endPos);
-		tween.style = NTweener.Style.PingPong;
+		tween.style = UITweener.Style.PingPong;
 	}
 	
 	// Update is called once per frame

@@ -335,8 +335,8 @@ public class TripLevelTests
 		Assert.False(boss.rigidbody.useGravity);
 		Assert.False(boss.transform.Find("Physical").collider.enabled);
 		Assert.Equal(1.5f, boss.transform.localScale.x);
-		Assert.Equal(NTweener.Style.PingPong, k.GetComponent<TweenPosition>().style);
-		Assert.Equal(NTweener.Style.PingPong, k.GetComponent<TweenRotation>().style);
+		Assert.Equal(UITweener.Style.PingPong, k.GetComponent<TweenPosition>().style);
+		Assert.Equal(UITweener.Style.PingPong, k.GetComponent<TweenRotation>().style);
 		D3TripKabak kb = k.GetComponent<D3TripKabak>();
 		Assert.Same(kb.eyeClosed, k.renderer.material.mainTexture);
 		Host.Run(0.12f);

@@ -1,4 +1,4 @@
-// Replaces the NGUI tweens the scripts use: NTweener and TweenPosition, TweenScale, TweenRotation,
+// Replaces the NGUI tweens the scripts use: UITweener and TweenPosition, TweenScale, TweenRotation,
 // TweenColor. A tween moves one value of its object from where Begin found it to the target over
 // `duration` seconds of unscaled time (the change of Time.realtimeSinceStartup between frames, so
 // tweens run while timeScale is 0), eased by `method`; `style` plays it Once (then the tween
@@ -6,7 +6,7 @@
 // engine does not call its Update.
 using UnityEngine;
 
-public abstract class NTweener : MonoBehaviour
+public abstract class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
 	public enum Style { Once, Loop, PingPong }
@@ -68,7 +68,7 @@ public abstract class NTweener : MonoBehaviour
 
 	/// <summary>The tween of type T on the object (added if missing), restarted and enabled;
 	/// the caller then sets its start and target values.</summary>
-	internal static T Restart<T>(GameObject go, float duration) where T : NTweener
+	internal static T Restart<T>(GameObject go, float duration) where T : UITweener
 	{
 		T tween = go.GetComponent<T>();
 		if (tween == null) tween = go.AddComponent<T>();
@@ -81,7 +81,7 @@ public abstract class NTweener : MonoBehaviour
 }
 
 /// <summary>Tweens the object's localPosition.</summary>
-public class TweenPosition : NTweener
+public class TweenPosition : UITweener
 {
 	Vector3 mFrom;
 	Vector3 mTo;
@@ -101,7 +101,7 @@ public class TweenPosition : NTweener
 }
 
 /// <summary>Tweens the object's localScale.</summary>
-public class TweenScale : NTweener
+public class TweenScale : UITweener
 {
 	Vector3 mFrom;
 	Vector3 mTo;
@@ -121,7 +121,7 @@ public class TweenScale : NTweener
 }
 
 /// <summary>Tweens the object's localRotation.</summary>
-public class TweenRotation : NTweener
+public class TweenRotation : UITweener
 {
 	Quaternion mFrom;
 	Quaternion mTo;
@@ -141,7 +141,7 @@ public class TweenRotation : NTweener
 }
 
 /// <summary>Tweens the colour of the object's widget or, without one, of its renderer's material.</summary>
-public class TweenColor : NTweener
+public class TweenColor : UITweener
 {
 	Color mFrom;
 	Color mTo;
