@@ -46,13 +46,13 @@ public class NetworkPopup_Controller : MonoBehaviour {
 				if (oldUseMouse.Contains(uiCam)) {
 					oldUseMouse.Remove(uiCam);
 				}
-				oldUseMouse.Add(uiCam, uiCam.mUseMouseInput);
-				uiCam.mUseMouseInput = false;
+				oldUseMouse.Add(uiCam, uiCam.useMouse);
+				uiCam.useMouse = false;
 				if (oldUseTouch.Contains(uiCam)) {
 					oldUseTouch.Remove(uiCam);
 				}
-				oldUseTouch.Add(uiCam, uiCam.mUseTouchInput);
-				uiCam.mUseTouchInput = false;
+				oldUseTouch.Add(uiCam, uiCam.useTouch);
+				uiCam.useTouch = false;
 			}
 		}
 	}
@@ -63,14 +63,14 @@ public class NetworkPopup_Controller : MonoBehaviour {
 			UICamera uiCam = cam.GetComponent<UICamera>();
 			if (uiCam != null) {
 				if (oldUseMouse.Contains(uiCam)) {
-					uiCam.mUseMouseInput = (bool)oldUseMouse[uiCam];
+					uiCam.useMouse = (bool)oldUseMouse[uiCam];
 				} else {
-					uiCam.mUseMouseInput = true;
+					uiCam.useMouse = true;
 				}
 				if (oldUseTouch.Contains(uiCam)) {
-					uiCam.mUseTouchInput = (bool)oldUseTouch[uiCam];
+					uiCam.useTouch = (bool)oldUseTouch[uiCam];
 				} else {
-					uiCam.mUseTouchInput = true;
+					uiCam.useTouch = true;
 				}
 			}
 		}

@@ -299,7 +299,7 @@ public class OnlineTests : IDisposable
 		Assert.True(File.Exists(IconFile));
 		Assert.True(icon.uiTexture.enabled);
 		Assert.NotNull(icon.uiTexture.material.mainTexture);
-		Assert.False(ngui.mUseMouseInput || ngui.mUseTouchInput);
+		Assert.False(ngui.useMouse || ngui.useTouch);
 		Assert.Equal(SelectedAt(0), popup.selected.transform.localPosition);
 
 		Host.Run(4.6f);
@@ -321,7 +321,7 @@ public class OnlineTests : IDisposable
 		Assert.True(popup.popupContainer.localScale == Vector3.one * 0.1f);
 		Assert.False(popup.popupContainer.gameObject.active || popup.popupCamera.gameObject.active);
 		Assert.False(NetworkPopup_Controller.isOpen);
-		Assert.True(ngui.mUseMouseInput && ngui.mUseTouchInput);
+		Assert.True(ngui.useMouse && ngui.useTouch);
 	}
 
 	[Fact]
@@ -372,7 +372,7 @@ public class OnlineTests : IDisposable
 		Assert.Contains("NetworkPopupStatusFalse", log);
 		Assert.False(NetworkPopup_Controller.isOpen || popup.popupContainer.gameObject.active);
 		Assert.False(File.Exists(IconFile));
-		Assert.True(ngui.mUseMouseInput);
+		Assert.True(ngui.useMouse);
 		// With no icon saved, the icon is switched off and takes no tap.
 		Assert.False(icon.uiButtonMessage.enabled);
 		TapOn(icon.gameObject, ngui.camera);

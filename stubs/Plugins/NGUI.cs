@@ -59,20 +59,20 @@ public class UIButtonMessage : MonoBehaviour
 /// touch, where that input is used, sends OnClick to the object its ray hits there.</summary>
 public class UICamera : MonoBehaviour
 {
-	public bool mUseMouseInput = true;
-	public bool mUseTouchInput = true;
+	public bool useMouse = true;
+	public bool useTouch = true;
 
 	void Update()
 	{
 		foreach (Touch t in Input.touches)
 		{
-			if (mUseTouchInput && t.phase == TouchPhase.Ended)
+			if (useTouch && t.phase == TouchPhase.Ended)
 			{
 				Click(t.position);
 				return;
 			}
 		}
-		if (mUseMouseInput && Input.GetMouseButtonUp(0)) Click(Input.mousePosition);
+		if (useMouse && Input.GetMouseButtonUp(0)) Click(Input.mousePosition);
 	}
 
 	void Click(Vector3 screenPosition)
