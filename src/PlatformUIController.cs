@@ -105,7 +105,7 @@ public class PlatformUIController : UIController
 				AdMob.failedToReceiveAdEvent += failedToReceiveAdEvent;
 				AdMob.init (pubId, pubId);
 				AdMob.createBanner (iosBannerKey, androidBannerKey,
-				                    AdMobBanner.SMART_BANNER, AdMobLocation.BOTTOM_CENTER);
+				                    AdMobBanner.SmartBanner, AdMobLocation.BottomCenter);
 			}
 		}
 

@@ -211,7 +211,7 @@ public class OnlineTests : IDisposable
 		Host.SetLevel(3, () => TripHud(false));
 		Host.SetLevel(6, () => TripHud(true));
 		Host.Load(2);
-		Assert.Equal(new[] { "init(YOUR_ADMOB_PUBLISHER_ID, YOUR_ADMOB_PUBLISHER_ID)", "createBanner(YOUR_IOS_BANNER_UNIT_ID, YOUR_ANDROID_BANNER_UNIT_ID, SMART_BANNER, BOTTOM_CENTER)" }, AdMob.Calls);
+		Assert.Equal(new[] { "init(YOUR_ADMOB_PUBLISHER_ID, YOUR_ADMOB_PUBLISHER_ID)", "createBanner(YOUR_IOS_BANNER_UNIT_ID, YOUR_ANDROID_BANNER_UNIT_ID, SmartBanner, BottomCenter)" }, AdMob.Calls);
 		foreach (string n in new[] { "PanelTL", "PanelTR", "PanelTop" }) Assert.Equal(new Vector3(0, 250, 0), GameObject.Find(n).transform.localPosition);
 		// A retry: only the new HUD moves the new level's panels.
 		Host.Load(2);

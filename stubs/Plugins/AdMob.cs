@@ -6,16 +6,13 @@ using System.Collections.Generic;
 
 public enum AdMobBanner
 {
-	SmartBanner,
-	// The platform HUD's spelling of the same banner.
-	SMART_BANNER
+	SmartBanner
 }
 
 public enum AdMobLocation
 {
 	TopCenter,
-	// The platform HUD's spelling.
-	BOTTOM_CENTER
+	BottomCenter
 }
 
 public static class AdMob
