@@ -58,9 +58,9 @@ public class PlatformAss : MonoBehaviour {
 		GetComponent<CapsuleCollider>().center = new Vector3(0, 0, 4.5f);
 
 		GameManager gm = GameObject.Find("GameManager").GetComponent<GameManager>();
-		int mission = gm.FindMissionIndex(8);
+		int missionIndex = gm.FindMissionIndex(8);
 		// -1 means mission 8 is not in the list, so nothing is completed.
-		if(mission != -1) {
+		if(missionIndex != -1) {
 			gm.CompleteMission(8);
 		}
 

@@ -183,10 +183,10 @@ public class PlatformGnomeMelee : MonoBehaviour {
 		Destroy(gameObject);
 	}
 	
-	void OnTriggerEnter (Collider collision) {
-		string tag = collision.gameObject.tag;
+	void OnTriggerEnter (Collider col) {
+		string tag = col.gameObject.tag;
 		if(tag == "ass") {
-			die(collision.transform.root.gameObject);
+			die(col.transform.root.gameObject);
 		}  
 	}
 	

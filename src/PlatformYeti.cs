@@ -154,9 +154,9 @@ public class PlatformYeti : MonoBehaviour {
 		rigidbody.isKinematic = active;
 		transform.FindChild("Yeti_Physic").collider.enabled = !active;
 
-		Collider[] c = transform.FindChild("Yeti_body").GetComponentsInChildren<Collider>();
+		Collider[] cols = transform.FindChild("Yeti_body").GetComponentsInChildren<Collider>();
 
-		foreach(Collider col in c) {
+		foreach(Collider col in cols) {
 
 
 			if(col.gameObject.tag != "platformYeti") col.enabled = active;
@@ -207,14 +207,14 @@ public class PlatformYeti : MonoBehaviour {
 			go.GetComponent<PlatformAss>().EnemyDown(this.gameObject);
 			isDead = true;
 			// The impulse is 50 units pointing from go towards the yeti, pushing it away.
-			Vector3 v = (go.transform.position - transform.position).normalized;
-			SetRagdoll(true, v * -50);
+			Vector3 forceDir = (go.transform.position - transform.position).normalized;
+			SetRagdoll(true, forceDir * -50);
 			
-			int i = gm.FindMissionIndex(7);
-			if(i != -1) {
-				ActiveMission a = gm.GetActiveMission(i);
-				int c = gm.ChangeTemp(i, 1);
-				if(c >= a.number) gm.CompleteMission(7);
+			int missionIndex = gm.FindMissionIndex(7);
+			if(missionIndex != -1) {
+				ActiveMission mission = gm.GetActiveMission(missionIndex);
+				int tempValue = gm.ChangeTemp(missionIndex, 1);
+				if(tempValue >= mission.number) gm.CompleteMission(7);
 			}
 		}
 	}
@@ -241,11 +241,11 @@ public class PlatformYeti : MonoBehaviour {
 			StartCoroutine(InstantiateMushroom());
 			SetRagdoll(true, Vector3.zero);
 			
-			int i = gm.FindMissionIndex(7);
-			if(i != -1) {
-				ActiveMission a = gm.GetActiveMission(i);
-				int c = gm.ChangeTemp(i, 1);
-				if(c >= a.number) gm.CompleteMission(7);
+			int missionIndex = gm.FindMissionIndex(7);
+			if(missionIndex != -1) {
+				ActiveMission mission = gm.GetActiveMission(missionIndex);
+				int tempValue = gm.ChangeTemp(missionIndex, 1);
+				if(tempValue >= mission.number) gm.CompleteMission(7);
 			}
 		}
 	}
