@@ -114,8 +114,8 @@ public class PlatformCharacter : MonoBehaviour {
 		
 		int i=gm.FindMissionIndex(3);
 		if(i!=-1){
-			ActiveMission temp=gm.GetActiveMission(i);
-			if(gm.GameDay >= temp.number){
+			ActiveMission am=gm.GetActiveMission(i);
+			if(gm.GameDay >= am.number){
 				gm.CompleteMission(3);
 			}
 		}
@@ -309,7 +309,7 @@ public class PlatformCharacter : MonoBehaviour {
 	void updateBars(){
 		// Fraction of the meter filled; e.g. z 25 of 50 gives 0.5, so _Cutoff 0.5. The 0.001 floor
 		// keeps cutoff below 1.
-		float b =z*1/fullMantarCount*1f;
+		float b =z/fullMantarCount;
 		emptiness=1-Mathf.Max(0.001f,b);
 		mantarBar.material.SetFloat("_Cutoff",emptiness);
 		if(z<fullMantarCount/2)
@@ -581,7 +581,7 @@ public class PlatformCharacter : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator dieFromGnomeFlying(GameObject y)
+	IEnumerator dieFromGnomeFlying(GameObject gnome)
 	{
 		if(!isDead && !underAttack){
 			underAttack=true;
@@ -593,7 +593,7 @@ public class PlatformCharacter : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator dieFromGnomeRanged(GameObject y)
+	IEnumerator dieFromGnomeRanged(GameObject axe)
 	{
 		// Non-short-circuit & still gives the same result here; both sides are plain bools.
 		if(!isDead & !underAttack){
@@ -609,9 +609,9 @@ public class PlatformCharacter : MonoBehaviour {
 				}
 			}
 			underAttack=true;
-			if(y!=null)
+			if(axe!=null)
 			{
-				Destroy(y);
+				Destroy(axe);
 			}
 			BloodPlay();
 			StartCoroutine(AnimateZ(-2f));
@@ -636,11 +636,11 @@ public class PlatformCharacter : MonoBehaviour {
 		}
 	}
 	
-	public IEnumerator dieFromGnomeMelee(GameObject y)
+	public IEnumerator dieFromGnomeMelee(GameObject gnome)
 	{
 		if(!isDead & !underAttack){
 			underAttack=true;
-			PlatformGnomeMelee g=y.GetComponent<PlatformGnomeMelee>();
+			PlatformGnomeMelee g=gnome.GetComponent<PlatformGnomeMelee>();
 			if(g.attacking){
 				BloodPlay();
 				StartCoroutine(AnimateZ(-3f));
@@ -749,7 +749,7 @@ public class PlatformCharacter : MonoBehaviour {
 			coin.GetComponent<Collider>().enabled=false;
 			coin.transform.parent=cam.transform;
 			gm.TotalMushrooms+=mushIncrease;
-			StartCoroutine(AnimateZ(mushIncrease*1f));
+			StartCoroutine(AnimateZ(mushIncrease));
 			mantarIndex++;
 			privateMushrooms+=mushIncrease;
 			

@@ -92,9 +92,9 @@ public class PlatformUIController : UIController
 	private void Awake()
 	{
 		if(GameObject.Find ("GameManager") == null){
-			GameObject qq = new GameObject();
-			qq.AddComponent<GameManager>();
-			qq.name = "GameManager";
+			GameObject go = new GameObject();
+			go.AddComponent<GameManager>();
+			go.name = "GameManager";
 		}
 		ui = GameObject.Find ("UI(Clone)");
 		//admob
@@ -499,12 +499,12 @@ public class PlatformUIController : UIController
 	/// </summary>
 	private void TogglePauseMenu()
 	{
-		bool check;
+		bool pausing;
 		if(pauseIcon.spriteName == "pause-icon"){
-			check = true;
+			pausing = true;
 		}
 		else{
-			check = false;
+			pausing = false;
 		}
 		// The first toggle out of the start state also begins play and hides the shop, which is
 		// only offered before starting.
@@ -522,7 +522,7 @@ public class PlatformUIController : UIController
 			completeTime = Time.time;
 		}
 		
-		if(check)
+		if(pausing)
 		{
 			pauseIcon.spriteName = "play-icon";
 			shroomText.text = gm.TotalMushrooms + "";
@@ -650,7 +650,7 @@ public class PlatformUIController : UIController
 	
 	public IEnumerator GoToTrip()
 	{
-		Debug.Log("Platform Day:" + gm.GameDay + ", Time to complete:" + (Time.time - completeTime));;
+		Debug.Log("Platform Day:" + gm.GameDay + ", Time to complete:" + (Time.time - completeTime));
 		
 		ui.SetActive (false);
 		if (music != null) {
@@ -664,7 +664,7 @@ public class PlatformUIController : UIController
 		StartCoroutine(ShowTunnel());
 		character.direction = Vector3.right;
 		yield return new WaitForEndOfFrame();
-		float isTime = Time.time;
+		float runStart = Time.time;
 		// The model faces right and physics stops, so the scripted run is not disturbed by
 		// collisions.
 		character.transform.FindChild("Goblin").rotation = Quaternion.LookRotation(Vector3.right);
@@ -680,9 +680,9 @@ public class PlatformUIController : UIController
 			StartCoroutine(GameObject.Find("Tutorial").GetComponent<PlatformTutorial>().ActivateTut(7, true));
 			yield break;
 		}
-		// Guarantees at least 2 seconds of the run animation before the fade, counted from isTime.
-		if(Time.time - isTime < 2){
-			yield return new WaitForSeconds(2 - (Time.time - isTime));
+		// Guarantees at least 2 seconds of the run animation before the fade, counted from runStart.
+		if(Time.time - runStart < 2){
+			yield return new WaitForSeconds(2 - (Time.time - runStart));
 		}
 		whiteScreen.EnableWhite(0.1f);
 		yield return new WaitForSeconds(0.1f);
