@@ -22,9 +22,9 @@ public class D3TripCamera : MonoBehaviour {
 		// Creates a GameManager when the scene has none.
 		if(GameObject.Find("GameManager") == null)
 		{
-			GameObject gm = new GameObject();
-			gm.AddComponent<GameManager>();
-			gm.name = "GameManager";
+			GameObject go = new GameObject();
+			go.AddComponent<GameManager>();
+			go.name = "GameManager";
 		}
 		gm = GameObject.Find("GameManager").GetComponent<GameManager>();
 		if(!gm.GetSound())

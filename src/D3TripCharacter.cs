@@ -217,16 +217,16 @@ public class D3TripCharacter : MonoBehaviour
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
-        string var = other.gameObject.tag;
-        if (var == "hell")
+        string otherTag = other.gameObject.tag;
+        if (otherTag == "hell")
             dieFromHell();
-        else if (var == "tripAcne")
+        else if (otherTag == "tripAcne")
             StartCoroutine(dieFromAcne(other.gameObject));
-        else if (var == "tripKabak")
+        else if (otherTag == "tripKabak")
             StartCoroutine(dieFromKabak(other.gameObject));
-        else if (var == "coin")
+        else if (otherTag == "coin")
             coin(other.gameObject);
-        else if (var == "tripBoss")
+        else if (otherTag == "tripBoss")
             dieFromBoss(other.gameObject);
     }
 
@@ -356,7 +356,7 @@ public class D3TripCharacter : MonoBehaviour
         }
     }
 
-    void dieFromBoss(GameObject bomb)
+    void dieFromBoss(GameObject boss)
     {
         if (!isDead)
         {

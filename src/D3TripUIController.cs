@@ -553,8 +553,7 @@ public class D3TripUIController : UIController {
     {
 
         // The sprite name holds the pause state: "pause-icon" means the game is running.
-        bool pointTMP = pauseIcon.spriteName == "pause-icon" ? true : false;
-        if (pointTMP)
+        if (pauseIcon.spriteName == "pause-icon")
         {
 
             pauseIcon.spriteName = "play-icon";

@@ -15,7 +15,7 @@ public class Interstitials : MonoBehaviour {
 	private static bool chartboostCached = false;
 	private static bool admobCached = false;
 
-	private static int dailyView = 0;
+	private static int dailyLimit = 0;
 
 	private static Interstitials instance;
 	
@@ -47,7 +47,7 @@ public class Interstitials : MonoBehaviour {
 		// the fetch finished first.
 		primary=WebSettings.interstitialPrimary;
 		secondary=WebSettings.interstitialSecondary;
-		dailyView=WebSettings.interstitialDailyLimit;
+		dailyLimit=WebSettings.interstitialDailyLimit;
 		
 		InitNetworks();
 	}
@@ -61,7 +61,7 @@ public class Interstitials : MonoBehaviour {
 		
 		// The view count is keyed by today's UTC date string in PlayerPrefs, so it restarts each
 		// day. A limit of 0 blocks every ad.
-		if(PlayerPrefs.GetInt(DateTime.UtcNow.ToShortDateString(),0)>=dailyView){
+		if(PlayerPrefs.GetInt(DateTime.UtcNow.ToShortDateString(),0)>=dailyLimit){
 			return;
 		}
 		if(primary.Equals("chartboost")|| secondary.Equals("chartboost")){
@@ -91,7 +91,7 @@ public class Interstitials : MonoBehaviour {
 			return;
 		}
 		
-		if(PlayerPrefs.GetInt(DateTime.UtcNow.ToShortDateString(),0)>=dailyView){
+		if(PlayerPrefs.GetInt(DateTime.UtcNow.ToShortDateString(),0)>=dailyLimit){
 			return;
 		}
 		

@@ -188,93 +188,93 @@ public class MainMenuController : MonoBehaviour
             {
                 // Buttons are told apart by the hit object's name, not its tag; renaming a scene
                 // object breaks its button.
-                string objTag = hit.transform.name;
+                string objName = hit.transform.name;
 
-                if(objTag == "mission-title")
+                if(objName == "mission-title")
                 {
                     TogglePanel();
                 }
-                else if(objTag == "play-button")
+                else if(objName == "play-button")
                 {
                     StartCoroutine(Play());
                 }
-                else if (objTag == "shop-button")
+                else if (objName == "shop-button")
                 {
                     StartCoroutine(LoadLevel(4));
                 }
-                else if (objTag == "reset")
+                else if (objName == "reset")
                 {
 
                 }
-                else if(objTag == "twitter-button")
+                else if(objName == "twitter-button")
                 {
                     Application.OpenURL("https://www.twitter.com/examplegame");
                 }
-                else if(objTag == "facebook-button")
+                else if(objName == "facebook-button")
                 {
                     Application.OpenURL("https://www.facebook.com/examplegame");
                 }
-                else if(objTag == "sound-button")
+                else if(objName == "sound-button")
                 {
                     ToggleSound();
                 }
-                else if (objTag == "credits-button")
+                else if (objName == "credits-button")
                 {
                     ShowCredits();
                 }
-                else if (objTag == "credits-image")
+                else if (objName == "credits-image")
                 {
                     HideCredits();
                 }
-                else if (objTag == "statistics-button")
+                else if (objName == "statistics-button")
                 {
                     StartCoroutine(ShowStatistics());
                 }
-                else if (objTag == "close-button")
+                else if (objName == "close-button")
                 {
                     StartCoroutine(HideStatistics());
                 }
-                else if (objTag == "lang-button")
+                else if (objName == "lang-button")
                 {
                     StartCoroutine(ShowLang(true));
                 }
-                else if (objTag == "close-button-lang")
+                else if (objName == "close-button-lang")
                 {
                     StartCoroutine(ShowLang(false));
                 }
-                else if (objTag == "rate-button")
+                else if (objName == "rate-button")
                 {
                     RateUs();
                 }
-                else if(objTag == "EN")
+                else if(objName == "EN")
                 {
                     ChangeLang("EN");
                 }
-                else if (objTag == "TR")
+                else if (objName == "TR")
                 {
                     ChangeLang("TR");
                 }
-                else if (objTag == "IT")
+                else if (objName == "IT")
                 {
                     ChangeLang("IT");
                 }
-                else if (objTag == "PO")
+                else if (objName == "PO")
                 {
                     ChangeLang("PO");
                 }
-                else if (objTag == "FR")
+                else if (objName == "FR")
                 {
                     ChangeLang("FR");
                 }
-                else if (objTag == "DE")
+                else if (objName == "DE")
                 {
                     ChangeLang("DE");
                 }
-                else if (objTag == "ES")
+                else if (objName == "ES")
                 {
                     ChangeLang("ES");
                 }
-                else if(objTag == "close-button-rate")
+                else if(objName == "close-button-rate")
                 {
                     StartCoroutine(ShowRate(false));
                 }

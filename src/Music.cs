@@ -89,12 +89,12 @@ public class Music : MonoBehaviour
     /// </summary>
     public IEnumerator SetVolume(float time)
     {
-        float i = 1 / time;
+        float step = 1 / time;
         float vol = 0;
 
         while(vol < 0.75f)
         {
-            vol += i;
+            vol += step;
             audio.volume = vol;
             yield return new WaitForSeconds(0.01f);
         }

@@ -5,14 +5,14 @@ public class Tunnelling : MonoBehaviour {
 	public float rotationSpeed;
 	public float offsetSpeed;
 
-	float k;
+	float offset;
 
 	void Start () {
 	}
 	
 	// Update is called once per frame
 	void Update () {
-		k += offsetSpeed * Time.deltaTime;
-		renderer.material.SetTextureOffset("_MainTex", new Vector2(k,0f));
+		offset += offsetSpeed * Time.deltaTime;
+		renderer.material.SetTextureOffset("_MainTex", new Vector2(offset,0f));
 	}
 }
