@@ -10,8 +10,8 @@ public class PlatformArrows : MonoBehaviour {
 		Vector3 viewPos = cam.ViewportToScreenPoint(screenPos);
 		// Scales screen pixels to a 728-pixel-tall virtual height, so on a 1456-pixel-high screen
 		// both axes are halved.
-		viewPos.x *= 728f / (Screen.height * 1f);
-		viewPos.y *= 728f / (Screen.height * 1f);
+		viewPos.x *= 728f / Screen.height;
+		viewPos.y *= 728f / Screen.height;
 		transform.localPosition = viewPos;
 		GetComponent<UIWidget>().color = new Color(1, 1, 1, 0.5f);
 	}

@@ -108,7 +108,7 @@ public class PlatformLevelArranger : MonoBehaviour {
 		// which happens in one draw of four.
 		snow = gm.GameDay<7?false:true;
 		if(gm.GameDay>10){
-			snow = Random.Range(0,2+1*2)==3?false:true;
+			snow = Random.Range(0,4)==3?false:true;
 		}
 		
 		if(city){
